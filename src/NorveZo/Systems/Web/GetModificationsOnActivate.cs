@@ -1,0 +1,54 @@
+using UnityEngine;
+
+namespace NorveZo.Systems.Web {
+    /// <summary>
+    /// Same polling pattern as group refresh, but for changes to the current group.
+    /// </summary>
+    public class GetModificationsOnActivate : MonoBehaviour {
+        public bool Periodic;
+        public float Period;
+        
+        private bool _switch;
+
+        private void OnEnable() {
+            if (AppSystems.Instance != null) {
+                AppSystems.Instance.WebSystem.OnGetModuleModifications += WebSystemOnGetModuleModifications;
+            }
+
+            GetMods();
+        }
+
+        private void OnDisable() {
+            if (AppSystems.Instance != null) {
+                AppSystems.Instance.WebSystem.OnGetModuleModifications -= WebSystemOnGetModuleModifications;
+            }
+        }
+
+        private void GetMods() {
+            // Set before the null check so the retry path also re-arms the periodic schedule.
+            _switch = true;
+            
+            if (AppSystems.Instance != null) {
+                AppSystems.Instance.WebSystem.GetModuleModifications(
+                    AppSystems.Instance.DataSystem.CurrentGroup,
+                    null, 
+                    null);
+            }
+            else {
+                // Retries until the registry exists, even when Periodic is off.
+                Invoke(nameof(GetMods), Period);
+            }
+        }
+
+        private void WebSystemOnGetModuleModifications() {
+            if (!gameObject.activeInHierarchy) {
+                return;
+            }
+            
+            if (Periodic && _switch) {
+                Invoke(nameof(GetMods), Period);
+                _switch = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using FactorySystem;
+using NorveZo.Data.Content.ContentComponent;
+
+namespace NorveZo.UI.Content
+{
+    /// <summary>
+    /// Base for pooled page content views with their own properties type.
+    /// </summary>
+    public class ContentView<TProps> : PooledObject<TProps> where TProps : ContentProperties
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using NorveZo.Data.Content.CustomContent;
+
+namespace NorveZo.UI.Content
+{
+    /// <summary>
+    /// Content view for custom content that carries no properties.
+    /// </summary>
+    public class CustomContentView : ContentView<EmptyProperties>
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using UI.Menu;
+using UnityEngine.UI;
+using Utils;
+
+namespace NorveZo.UI.Content
+{
+    public class VideoPreviewPopup : Singleton<VideoPreviewPopup>
+    {
+        public RawImage RawImage;
+        public VideoPlayPause PlayPause1;
+        public VideoPlayPause PlayPause2;
+        public VideoSeeker Seeker;
+        public Menu ThisMenu;
+        
+        public void Show(VideoContentView content)
+        {
+            // Shows the inline player's RenderTexture, so the enlarged preview needs no second
+            // player.
+            RawImage.texture = content.Player.targetTexture;
+            PlayPause1.VideoView = content;
+            PlayPause2.VideoView = content;
+            Seeker.VideoView = content;
+            // Frame counts are copied once when shown, so a clip still preparing may show a range
+            // of 0.
+            Seeker.AdditionalSlider.maxValue = content.Player.frameCount;
+            Seeker.AdditionalSlider.minValue = 0f;
+            MenuControllerSingleton.Instance.PopupTo(ThisMenu);
+        }
+    }
+}

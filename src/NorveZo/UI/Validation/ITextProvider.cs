@@ -1,0 +1,7 @@
+namespace NorveZo.UI.Validation
+{
+    public interface ITextProvider
+    {
+        string GetText();
+    }
+}

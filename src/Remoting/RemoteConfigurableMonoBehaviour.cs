@@ -1,0 +1,57 @@
+using Sirenix.OdinInspector;
+using System.Reflection;
+
+namespace Remoting
+{
+    /// <summary>
+    /// Fills every field marked with a RemoteVarAttribute from remote config whenever the object is
+    /// deserialized.
+    /// </summary>
+    public class RemoteConfigurableMonoBehaviour
+    : SerializedMonoBehaviour
+    {
+        protected override void OnAfterDeserialize()
+        {
+            base.OnAfterDeserialize();
+
+            var type = GetType();
+            // Static fields are included too, so one object's deserialization writes them for
+            // every instance.
+            var fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+
+            foreach (var field in fields)
+            {
+                var att = field.GetCustomAttribute<RemoteVarAttribute>(true);
+                switch (att)
+                {
+                    case RemoteBoolAttribute _:
+                        // Starts from false, so an unfetched config or missing key sets the field
+                        // to false and drops any serialized value.
+                        bool varBool = false;
+                        RemoteConfigUtility.GetBool(att.VarName, ref varBool);
+                        field.SetValue(this, varBool);
+                        break;
+                    case RemoteFloatAttribute _:
+                        var varFloat = 0.0f;
+                        RemoteConfigUtility.GetFloat(att.VarName, ref varFloat);
+                        field.SetValue(this, varFloat);
+                        break;
+                    case RemoteIntAttribute _:
+                        var varInt = 0;
+                        RemoteConfigUtility.GetInt(att.VarName, ref varInt);
+                        field.SetValue(this, varInt);
+                        break;
+                    case RemoteStringAttribute _:
+                        // Without a fetch or key the field becomes null.
+                        string varString = null;
+                        RemoteConfigUtility.GetString(att.VarName, ref varString);
+                        field.SetValue(this, varString);
+                        break;
+                    // Fields with no remote attribute are left as they are.
+                    default:
+                        break;
+                }
+            }
+        }
+    } // RemoteConfigurableMonoBehaviour
+} // Remoting

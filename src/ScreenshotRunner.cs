@@ -1,0 +1,42 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Sirenix.OdinInspector;
+using Sirenix.Serialization;
+using UnityEngine;
+
+public class ScreenshotRunner : SerializedMonoBehaviour
+{
+	[OdinSerialize]
+	public List<IScreenshotBehaviour> ScreenshotBehaviours;
+
+	private void OnValidate()
+	{
+		// The list is rebuilt from every IScreenshotBehaviour under this object, inactive ones
+		// included.
+		IScreenshotBehaviour[] componentsInChildren = GetComponentsInChildren<IScreenshotBehaviour>(includeInactive: true);
+		if (componentsInChildren != null)
+		{
+			ScreenshotBehaviours = componentsInChildren.ToList();
+		}
+	}
+
+	private IEnumerator Start()
+	{
+		Object.Destroy(base.gameObject);
+		yield break;
+	}
+
+	public static void TakeScreenshot(string name, string lang)
+	{
+		// Example: a 1920x1080 screen with lang "English" gives dataPath/SS/1920x1080/English/.
+		string text = $"{Application.dataPath}/SS/{Screen.width}x{Screen.height}/{lang}/";
+		if (!Directory.Exists(text))
+		{
+			Directory.CreateDirectory(text);
+		}
+		// The PNG is written at the end of the current frame.
+		ScreenCapture.CaptureScreenshot(text + name + ".png");
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Utils
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SceneReferenceAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using TMPro;
+using UnityEngine;
+
+namespace Utils
+{
+    public class VersionText
+        : MonoBehaviour
+    {
+        private TMP_Text _text;
+
+        /// <summary>
+        /// Fills the cached text only when it is still unassigned.
+        /// </summary>
+        void OnValidate()
+        {
+            if (_text == null)
+            {
+                _text = GetComponent<TMP_Text>();
+            }
+        }
+    } // VersionText
+} // Utils
