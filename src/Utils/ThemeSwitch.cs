@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Utils
 {
     /// <summary>
-    /// Flips between Light and Dark, on the override mode when Override is set and on the normal
+    /// Flips between White and Dark, on the override mode when Override is set and on the normal
     /// mode otherwise.
     /// </summary>
     public class ThemeSwitch
@@ -14,20 +14,20 @@ namespace Utils
 
         public void OnSubmit()
         {
-            // Any mode other than Light becomes Light, so only Light turns into Dark.
+            // Any mode other than White becomes White, so only White turns into Dark.
             if (Override)
             {
                 SingletonScriptableObject<ColorPresetSettings>.Instance.OverrideColorMode
-                    = SingletonScriptableObject<ColorPresetSettings>.Instance.OverrideColorMode == ColorPresetSettings.EColorMode.Light
+                    = SingletonScriptableObject<ColorPresetSettings>.Instance.OverrideColorMode == ColorPresetSettings.EColorMode.White
                     ? ColorPresetSettings.EColorMode.Dark
-                    : ColorPresetSettings.EColorMode.Light;
+                    : ColorPresetSettings.EColorMode.White;
             }
             else
             {
                 SingletonScriptableObject<ColorPresetSettings>.Instance.ColorMode
-                    = SingletonScriptableObject<ColorPresetSettings>.Instance.ColorMode == ColorPresetSettings.EColorMode.Light
+                    = SingletonScriptableObject<ColorPresetSettings>.Instance.ColorMode == ColorPresetSettings.EColorMode.White
                     ? ColorPresetSettings.EColorMode.Dark
-                    : ColorPresetSettings.EColorMode.Light;
+                    : ColorPresetSettings.EColorMode.White;
             }
         }
     }

@@ -11,7 +11,7 @@ namespace Utils
         /// <summary>
         /// Runs through ThreadSync's coroutine, so ThreadSync.Instance has to exist first.
         /// </summary>
-        public static void RebuildCanvas(GameObject go, bool active)
+        public static void RebuildCanvas(GameObject go, bool active = true)
         {
             ThreadSync.Instance.StartCoroutine(Rebuild(go, active));
         }

@@ -1,5 +1,4 @@
 using System;
-using NorveZo.Data.Interaction;
 using NorveZo.Data.Module;
 using NorveZo.Data.Page;
 using NorveZo.Systems.Web;

@@ -1,4 +1,3 @@
-using NorveZo.Systems.Web.Api;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.DataModels;

@@ -27,21 +27,21 @@ namespace NorveZo.UI.Animation
             }
         }
 
-        public void TweenOn(float time, Action onAfter)
+        public void TweenOn(float time, Action onComplete = null)
         {
-            // Only one tween runs at a time; a new call cancels the old one, and its onAfter never
+            // Only one tween runs at a time; a new call cancels the old one, and its onComplete never
             // fires.
             StopAllCoroutines();
-            StartCoroutine(Tween(true, time, onAfter));
+            StartCoroutine(Tween(true, time, onComplete));
         }
 
-        public void TweenOff(float time, Action onAfter)
+        public void TweenOff(float time, Action onComplete = null)
         {
             StopAllCoroutines();
-            StartCoroutine(Tween(false, time, onAfter));
+            StartCoroutine(Tween(false, time, onComplete));
         }
 
-        IEnumerator Tween(bool target, float time, Action onAfter)
+        IEnumerator Tween(bool target, float time, Action onComplete = null)
         {
             float Target() => target ? 1 : 0;
             float Sign() => target ? 1 : -1;
@@ -63,7 +63,7 @@ namespace NorveZo.UI.Animation
 
             // Snaps to the exact end value whatever the curve returns at its last point.
             Lerp = Target();
-            onAfter?.Invoke();
+            onComplete?.Invoke();
         }
 
         /// <summary>

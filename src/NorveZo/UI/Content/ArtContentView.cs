@@ -1,4 +1,4 @@
-using NorveZo.Data.Content.ArtContent;
+using static NorveZo.Data.Content.ArtContent;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;

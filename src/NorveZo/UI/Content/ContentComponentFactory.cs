@@ -1,5 +1,5 @@
 using FactorySystem;
-using NorveZo.Data.Content.ContentComponent;
+using static NorveZo.Data.Content.ContentComponent;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;

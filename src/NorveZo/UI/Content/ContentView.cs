@@ -1,5 +1,6 @@
 using FactorySystem;
-using NorveZo.Data.Content.ContentComponent;
+using static NorveZo.Data.Content.ContentComponent;
+using Utils;
 
 namespace NorveZo.UI.Content
 {

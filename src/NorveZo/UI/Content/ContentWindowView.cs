@@ -1,4 +1,4 @@
-using NorveZo.Data.Content.ContentComponent;
+using static NorveZo.Data.Content.ContentComponent;
 using NorveZo.Data.Module;
 using NorveZo.Data.Page;
 using Sirenix.OdinInspector;

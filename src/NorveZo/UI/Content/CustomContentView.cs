@@ -1,4 +1,4 @@
-using NorveZo.Data.Content.CustomContent;
+using static NorveZo.Data.Content.CustomContent;
 
 namespace NorveZo.UI.Content
 {

@@ -1,5 +1,5 @@
 using I2.Loc;
-using NorveZo.Data.Content.DownloadFileContent;
+using static NorveZo.Data.Content.DownloadFileContent;
 using TMPro;
 using UnityEngine;
 

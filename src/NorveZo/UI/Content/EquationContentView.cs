@@ -1,5 +1,5 @@
 using I2.Loc;
-using NorveZo.Data.Content.EquationContent;
+using static NorveZo.Data.Content.EquationContent;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

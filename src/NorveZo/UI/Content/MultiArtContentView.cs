@@ -1,5 +1,5 @@
 using I2.Loc;
-using NorveZo.Data.Content.MultiArtContent;
+using static NorveZo.Data.Content.MultiArtContent;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;

@@ -1,0 +1,9 @@
+namespace NorveZo.Systems
+{
+    /// <summary>
+    /// Marker that every system interface held by AppSystems extends.
+    /// </summary>
+    public interface IAppSystem
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace NorveZo.Systems.PlayMode
+{
+    public interface IPlayModeSystem : IAppSystem
+    {
+    }
+}
