@@ -64,8 +64,18 @@ namespace UnityEngine
                 Behaviours.Add(behaviour);
                 Call(behaviour, "Awake");
             }
-            if (behaviour.enabled && behaviour.gameObject.activeInHierarchy && !behaviour.m_Destroyed)
+            if (behaviour.enabled && behaviour.gameObject.activeInHierarchy && !behaviour.m_Destroyed && !behaviour.m_Live)
+            {
+                behaviour.m_Live = true;
                 Call(behaviour, "OnEnable");
+            }
+        }
+
+        internal static void Disable(MonoBehaviour behaviour)
+        {
+            if (!behaviour.m_Live) return;
+            behaviour.m_Live = false;
+            Call(behaviour, "OnDisable");
         }
 
         internal static void HierarchyChanged(GameObject go, bool wasActive)
@@ -91,8 +101,7 @@ namespace UnityEngine
             foreach (var behaviour in go.GetComponents<MonoBehaviour>())
             {
                 Coroutine.StopAll(behaviour);
-                if (behaviour.m_Awake && behaviour.enabled && !behaviour.m_Destroyed)
-                    Call(behaviour, "OnDisable");
+                Disable(behaviour);
             }
             foreach (var child in go.transform.m_Children.ToArray())
                 if (child.gameObject.m_ActiveSelf)
@@ -145,7 +154,7 @@ namespace UnityEngine
                 case Component component:
                     if (component is MonoBehaviour mb && mb.m_Awake)
                     {
-                        if (mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable");
+                        Disable(mb);
                         Call(mb, "OnDestroy");
                     }
                     Forget(component);

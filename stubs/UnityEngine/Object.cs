@@ -149,7 +149,7 @@ namespace UnityEngine
                 if (m_Enabled == value) return;
                 m_Enabled = value;
                 if (this is MonoBehaviour behaviour && gameObject.activeInHierarchy && behaviour.m_Awake && !m_Destroyed)
-                    Lifecycle.Call(behaviour, value ? "OnEnable" : "OnDisable");
+                    if (value) Lifecycle.Wake(behaviour); else Lifecycle.Disable(behaviour);
             }
         }
 
@@ -158,7 +158,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool m_Awake, m_Started;
+        internal bool m_Awake, m_Started, m_Live;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

@@ -1,3 +1,4 @@
+using NorveZo.Systems;
 using NorveZo.Systems.License;
 using Sirenix.OdinInspector;
 using System.Linq;

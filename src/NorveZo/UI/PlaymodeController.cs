@@ -1,6 +1,7 @@
 using System;
 using NorveZo.Data.Module;
 using NorveZo.Data.Page;
+using NorveZo.Systems;
 using NorveZo.UI.Content;
 using NorveZo.UI.EditMode;
 using UI.Menu;

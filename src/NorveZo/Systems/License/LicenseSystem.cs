@@ -134,7 +134,7 @@ namespace NorveZo.Systems.License
 			string responseBody;
 			using (HttpClient httpClient = new HttpClient())
 			{
-				using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"), "https://app.licensing.example/api/api.php/register"))
+				using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"), ServerURL + "register"))
 				{
 					// The JSON is built by string interpolation, so the licence text is inserted
 					// exactly as typed.
@@ -182,7 +182,7 @@ namespace NorveZo.Systems.License
 			string responseBody;
 			using (HttpClient httpClient = new HttpClient())
 			{
-				using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"), "https://app.licensing.example/api/api.php/check"))
+				using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"), ServerURL + "check"))
 				{
 					string body =
 						$"{{\"dev-id\":\"{SystemInfo.deviceUniqueIdentifier}\", \"ver\":\"EDU\"}}";
