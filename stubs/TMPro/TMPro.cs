@@ -23,13 +23,14 @@ namespace TMPro
 
     public class TextMeshProUGUI : TMP_Text { }
 
-    /// <summary>One field has the focus at a time; losing it ends the edit (onEndEdit).</summary>
+    /// <summary>One field has the focus at a time, from the frame after it is activated; losing it ends the edit (onEndEdit).</summary>
     public class TMP_InputField : Selectable
     {
         public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
 
         static TMP_InputField focused;
+        static int focusedAt;
 
         [SerializeField] string m_Text = "";
         public TMP_Text textComponent;
@@ -53,13 +54,14 @@ namespace TMPro
             if (textComponent != null) textComponent.text = m_Text;
         }
 
-        public bool isFocused => focused == this && isActiveAndEnabled;
+        public bool isFocused => focused == this && Time.frameCount > focusedAt && isActiveAndEnabled;
 
         public void ActivateInputField()
         {
             if (focused == this) return;
             if (focused) focused.DeactivateInputField();
             focused = this;
+            focusedAt = Time.frameCount;
         }
 
         public void DeactivateInputField()
