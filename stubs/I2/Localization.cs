@@ -38,6 +38,7 @@ namespace I2.Loc
         static LocalizationManager() => Player.Resetting += () =>
         {
             sources.Clear();
+            Enabled.Clear();
             currentLanguage = null;
             Localize.MainTranslation = null;
         };
