@@ -24,6 +24,8 @@ public class ScreenshotRunner : SerializedMonoBehaviour
 
 	private IEnumerator Start()
 	{
+		foreach (IScreenshotBehaviour behaviour in ScreenshotBehaviours)
+			yield return behaviour.Execute();
 		Object.Destroy(base.gameObject);
 		yield break;
 	}

@@ -8,6 +8,8 @@ namespace Utils
     {
         private TMP_Text _text;
 
+        void OnEnable() => GetComponent<TMP_Text>().text = Application.version;
+
         /// <summary>
         /// Fills the cached text only when it is still unassigned.
         /// </summary>

@@ -145,7 +145,7 @@ namespace UnityEngine
                     foreach (var behaviour in all.OfType<MonoBehaviour>())
                         if (behaviour.m_Awake) Call(behaviour, "OnDestroy");
                     foreach (var component in all) Forget(component);
-                    foreach (var t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.m_Destroyed = true;
+                    foreach (var t in all.OfType<Transform>()) t.gameObject.m_Destroyed = true;
                     go.transform.SetParentRaw(null);
                     break;
                 case Transform _:
