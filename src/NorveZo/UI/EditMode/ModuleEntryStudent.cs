@@ -22,8 +22,6 @@ namespace NorveZo.UI.EditMode
             public ModuleListViewStudent Reference;
         }
 
-        public ModuleViewProperties Properties;
-
         public Localize Title;
         public Image Icon;
 
