@@ -77,7 +77,7 @@ namespace UnityEngine.UI
                 m_Group?.UnregisterToggle(this);
                 m_Group = value;
                 m_Group?.RegisterToggle(this);
-                if (m_IsOn) m_Group?.NotifyToggleOn(this);
+                if (m_IsOn && Grouped) m_Group.NotifyToggleOn(this);
             }
         }
 
@@ -85,12 +85,15 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
+        /// <summary>The group acts only while it and the toggle are active and enabled, as in Unity.</summary>
+        bool Grouped => m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled;
+
         void Set(bool value, bool notify)
         {
             if (m_IsOn == value) return;
-            if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.ActiveToggles().Any(t => t != this)) return;
+            if (!value && Grouped && !m_Group.allowSwitchOff && !m_Group.ActiveToggles().Any(t => t != this)) return;
             m_IsOn = value;
-            if (value) m_Group?.NotifyToggleOn(this, notify);
+            if (value && Grouped) m_Group.NotifyToggleOn(this, notify);
             if (notify) onValueChanged.Invoke(value);
         }
 
