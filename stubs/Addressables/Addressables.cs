@@ -13,7 +13,6 @@ namespace UnityEngine.AddressableAssets
         public AssetReference() { }
         public AssetReference(string guid) => m_AssetGUID = guid;
 
-        public virtual object RuntimeKey => m_AssetGUID;
         public virtual Object Asset { get; private set; }
 
         public virtual AsyncOperationHandle<TObject> LoadAssetAsync<TObject>()
@@ -54,7 +53,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         internal AsyncOperationHandle(AsyncOperation<TObject> operation) => this.operation = operation;
 
-        public bool IsDone => operation.done;
         public TObject Result => operation.result;
 
         /// <summary>A handler added after completion runs at once.</summary>

@@ -28,8 +28,6 @@ namespace PlayFab
     {
         public PlayFabErrorCode Error;
         public string ErrorMessage;
-        public int HttpCode;
-        public string GenerateErrorReport() => $"{Error} ({HttpCode}): {ErrorMessage}";
     }
 
     /// <summary>Callbacks run on a later frame, never inside the call.</summary>

@@ -64,7 +64,7 @@ namespace PlayFab
             }
             catch (Failure f)
             {
-                error = new PlayFabError { Error = f.Code, ErrorMessage = f.Message, HttpCode = f.Code == PlayFabErrorCode.NotAuthenticated ? 401 : f.Code == PlayFabErrorCode.GroupNotFound ? 404 : 400 };
+                error = new PlayFabError { Error = f.Code, ErrorMessage = f.Message };
             }
             Player.Later(() =>
             {

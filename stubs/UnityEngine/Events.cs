@@ -12,9 +12,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> m_Calls = new List<Delegate>();
 
-        public void RemoveAllListeners() => m_Calls.Clear();
-        public int GetPersistentEventCount() => m_Calls.Count;
-
         internal UnityEventBase CloneFor(IDictionary<object, object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType());

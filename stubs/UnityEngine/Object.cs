@@ -53,13 +53,11 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             transform = new RectTransform();
             Attach(transform);
-            foreach (var type in components)
-                AddComponent(type);
         }
 
         public Transform transform { get; }
