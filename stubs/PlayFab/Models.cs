@@ -7,11 +7,10 @@ namespace PlayFab.SharedModels
 {
     public class PlayFabRequestCommon { }
 
-    /// <summary>Every result carries the request it answers and the caller's customData, as in the SDK.</summary>
+    /// <summary>Every result carries the request it answers, as in the SDK.</summary>
     public class PlayFabResultCommon
     {
         public PlayFabRequestCommon Request;
-        public object CustomData;
     }
 }
 
@@ -19,12 +18,11 @@ namespace PlayFab.ClientModels
 {
     public class EntityKey { public string Id; public string Type; }
     public class EntityTokenResponse { public EntityKey Entity; }
-    public class UserAccountInfo { public string PlayFabId; }
+    public class UserAccountInfo { }
     public class ContactEmailInfoModel { public string EmailAddress; }
 
     public class PlayerProfileModel
     {
-        public string PlayerId;
         public string DisplayName;
         public List<ContactEmailInfoModel> ContactEmailAddresses;
     }
@@ -74,10 +72,10 @@ namespace PlayFab.GroupsModels
         public Dictionary<string, EntityKey> Lineage;
     }
 
-    public class GroupRole { public string RoleId, RoleName; }
+    public class GroupRole { public string RoleId; }
     public class GroupWithRoles { public EntityKey Group; public string GroupName; public List<GroupRole> Roles; }
     public class GroupApplication { public EntityWithLineage Entity; public EntityKey Group; public DateTime Expires; }
-    public class EntityMemberRole { public string RoleId, RoleName; public List<EntityWithLineage> Members; }
+    public class EntityMemberRole { public string RoleId; public List<EntityWithLineage> Members; }
     public class EmptyResponse : PlayFabResultCommon { }
 
     public class CreateGroupRequest : PlayFabRequestCommon { public string GroupName; }
@@ -106,7 +104,7 @@ namespace PlayFab.DataModels
 {
     public class EntityKey { public string Id; public string Type; }
     public class ObjectResult { public string ObjectName, EscapedDataObject; }
-    public class SetObject { public string ObjectName, EscapedDataObject; public object DataObject; }
+    public class SetObject { public string ObjectName, EscapedDataObject; }
 
     public class GetObjectsRequest : PlayFabRequestCommon { public EntityKey Entity; public bool? EscapeObject; }
     public class GetObjectsResponse : PlayFabResultCommon { public Dictionary<string, ObjectResult> Objects; }

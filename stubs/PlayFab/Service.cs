@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using PlayFab.ClientModels;
 using PlayFab.DataModels;
@@ -52,7 +51,7 @@ namespace PlayFab
         internal static void SignOut() => current = null;
 
         /// <summary>Answers now, delivers on a later frame; onDelivered runs just before the result callback.</summary>
-        internal static void Run<TResult>(PlayFabRequestCommon request, Action<TResult> resultCallback, Action<PlayFabError> errorCallback, object customData, bool needsLogin, Func<TResult> handler, Action<TResult> onDelivered = null)
+        internal static void Run<TResult>(PlayFabRequestCommon request, Action<TResult> resultCallback, Action<PlayFabError> errorCallback, bool needsLogin, Func<TResult> handler, Action<TResult> onDelivered = null)
             where TResult : PlayFabResultCommon
         {
             TResult result = null;
@@ -70,7 +69,6 @@ namespace PlayFab
             {
                 if (error != null) { errorCallback?.Invoke(error); return; }
                 result.Request = request;
-                result.CustomData = customData;
                 onDelivered?.Invoke(result);
                 resultCallback?.Invoke(result);
             });
@@ -87,12 +85,12 @@ namespace PlayFab
         static Failure Invalid(string what) => new(PlayFabErrorCode.InvalidParams, "Invalid input parameters: " + what);
         static Account ByEmail(string email) => accounts.Find(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
         static Account ByTitlePlayer(string id) => accounts.Find(a => a.TitlePlayerId == id);
-        static PlayerProfileModel ProfileOf(Account a) => new() { PlayerId = a.PlayFabId, DisplayName = a.DisplayName };
+        static PlayerProfileModel ProfileOf(Account a) => new() { DisplayName = a.DisplayName };
         static EntityTokenResponse TokenOf(Account a) => new() { Entity = new ClientModels.EntityKey { Id = a.TitlePlayerId, Type = TitlePlayer } };
 
         static GetPlayerCombinedInfoResultPayload InfoOf(Account a, GetPlayerCombinedInfoRequestParams p) => p == null ? null : new()
         {
-            AccountInfo = p.GetUserAccountInfo ? new UserAccountInfo { PlayFabId = a.PlayFabId } : null,
+            AccountInfo = p.GetUserAccountInfo ? new UserAccountInfo() : null,
             PlayerProfile = p.GetPlayerProfile ? ProfileOf(a) : null,
         };
 
@@ -140,7 +138,6 @@ namespace PlayFab
 
         static Group Find(string id) => id != null && groups.TryGetValue(id, out var g) ? g : throw new Failure(PlayFabErrorCode.GroupNotFound, "Group not found");
         static GroupKey KeyOf(Group g) => new() { Id = g.Id, Type = "group" };
-        static string RoleName(string roleId) => roleId == "admins" ? "Administrators" : "Members";
 
         static EntityWithLineage LineageOf(Account a) => new()
         {
@@ -192,7 +189,7 @@ namespace PlayFab
             {
                 Group = KeyOf(g),
                 GroupName = g.Name,
-                Roles = g.Roles.Where(p => p.Value.Contains(current.TitlePlayerId)).Select(p => new GroupRole { RoleId = p.Key, RoleName = RoleName(p.Key) }).ToList(),
+                Roles = g.Roles.Where(p => p.Value.Contains(current.TitlePlayerId)).Select(p => new GroupRole { RoleId = p.Key }).ToList(),
             }).ToList(),
         };
 
@@ -234,7 +231,6 @@ namespace PlayFab
             Members = Find(r.Group?.Id).Roles.Select(p => new EntityMemberRole
             {
                 RoleId = p.Key,
-                RoleName = RoleName(p.Key),
                 Members = p.Value.Select(id => LineageOf(ByTitlePlayer(id))).ToList(),
             }).ToList(),
         };
@@ -259,9 +255,8 @@ namespace PlayFab
             if (r.Objects == null || r.Objects.Any(o => string.IsNullOrEmpty(o?.ObjectName))) throw Invalid("every object needs an ObjectName");
             foreach (var o in r.Objects)
             {
-                var json = o.EscapedDataObject ?? (o.DataObject == null ? null : JsonSerializer.Serialize(o.DataObject));
-                if (json == null) g.Objects.Remove(o.ObjectName);
-                else g.Objects[o.ObjectName] = json;
+                if (o.EscapedDataObject == null) g.Objects.Remove(o.ObjectName);
+                else g.Objects[o.ObjectName] = o.EscapedDataObject;
             }
             return new SetObjectsResponse();
         }

@@ -85,7 +85,6 @@ namespace TMPro
         [SerializeField] int m_Value;
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
-        public TMP_Text captionText;
 
         public int value
         {
@@ -95,14 +94,11 @@ namespace TMPro
                 var clamped = Math.Clamp(value, 0, Math.Max(0, options.Count - 1));
                 if (clamped == m_Value) return;
                 m_Value = clamped;
-                RefreshShownValue();
                 onValueChanged.Invoke(m_Value);
             }
         }
 
-        public void RefreshShownValue()
-        {
-            if (captionText != null && m_Value < options.Count) captionText.text = options[m_Value].text;
-        }
+        /// <summary>Redraws the caption; there is no renderer.</summary>
+        public void RefreshShownValue() { }
     }
 }

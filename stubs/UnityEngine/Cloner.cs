@@ -22,13 +22,6 @@ namespace UnityEngine
         internal static T Instantiate<T>(T original, Vector3? position) where T : Object
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is ScriptableObject so)
-            {
-                var copy = (Object)ScriptableObject.CreateInstance(so.GetType());
-                new Cloner().CopyMembers(so, copy);
-                copy.name = so.name + "(Clone)";
-                return (T)copy;
-            }
             var source = original is Component c ? c.gameObject : (GameObject)(Object)original;
             var cloner = new Cloner();
             var root = cloner.CreateTree(source);
@@ -79,7 +72,7 @@ namespace UnityEngine
         /// <summary>Serialized fields and Odin-serialized properties, from the type down to the engine's own base classes.</summary>
         void CopyMembers(object from, object to)
         {
-            for (var t = from.GetType(); t != null && t != typeof(Component) && t != typeof(ScriptableObject) && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+            for (var t = from.GetType(); t != null && t != typeof(Component) && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(Members).Where(IsSerialized))
                     f.SetValue(to, Copy(f.GetValue(from)));

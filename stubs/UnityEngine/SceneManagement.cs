@@ -6,7 +6,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
     }
 }
@@ -37,7 +36,6 @@ namespace UnityEngine.SceneManagement
                 if (!operation.allowSceneActivation) continue;
                 loads.Remove((operation, scene));
                 operation.progress = 1f;
-                operation.isDone = true;
                 if (Player.Scenes.TryGetValue(scene, out var build)) build();
                 else Debug.LogError($"Scene '{scene}' couldn't be loaded because it has not been added to the build settings");
             }

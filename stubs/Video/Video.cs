@@ -16,9 +16,9 @@ namespace UnityEngine.Video
         public bool isPlaying { get; private set; }
         /// <summary>True whenever it is not playing.</summary>
         public bool isPaused => !isPlaying;
-        public bool isPrepared { get; private set; }
 
-        public void Prepare() => isPrepared = clip != null;
+        /// <summary>Nothing to decode.</summary>
+        public void Prepare() { }
         public void Play() => isPlaying = clip != null;
         public void Pause() => isPlaying = false;
     }
