@@ -10,6 +10,7 @@ using UI.Menu;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.App;
 
 namespace Tests;
 
@@ -17,7 +18,6 @@ namespace Tests;
 public class AccountTests
 {
     internal static IWebSystem Web => AppSystems.Instance.WebSystem;
-    internal static bool Shown(Component c) => c.gameObject.activeInHierarchy;
     internal static T Add<T>(string name, Component parent) where T : Component => Scene.Add<T>(name, parent.gameObject);
 
     /// <summary>Accounts made earlier on other devices; nobody is logged in afterwards.</summary>

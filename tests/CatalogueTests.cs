@@ -16,6 +16,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Utils;
 using Xunit;
+using static Tests.App;
 
 namespace Tests
 {
@@ -23,15 +24,9 @@ namespace Tests
     public class CatalogueTests
     {
         static string SaveFile => Path.Combine(Application.persistentDataPath, "SaveData", "Data");
-        static bool Shown(Component c) => c.gameObject.activeInHierarchy;
-        static string Text(Localize l) => l.GetComponent<TMP_Text>().text;
-        static void Click(Toggle t) => t.OnPointerClick(new PointerEventData(EventSystem.current));
 
         static void Terms() => App.Language("English", "Module3/Title", "Fractions", "Module3/Description", "Parts of a whole",
             "Module3/Keywords", "half, third", "Module3/Category", "Maths", "Module3/Program", "Grade 5", "Page/One", "Halves");
-
-        static Localize Label(string name, GameObject parent, bool active = true)
-            => Scene.Add<TextMeshProUGUI>(name, parent, active).gameObject.AddComponent<Localize>();
 
         static LinearAnimation Animation(string name, GameObject parent, out Image image)
         {
@@ -99,11 +94,11 @@ namespace Tests
             var row = Row(prefab, root, page);
             Assert.False(card.Toggle.isOn || card.Checkmark.activeSelf);
 
-            Click(card.Toggle);
+            Tap(card.Toggle);
             Assert.Equal("{\"m\":[3],\"p\":[]}", File.ReadAllText(SaveFile));
             Assert.True(module.IsEnabled && card.Toggle.isOn && Shown(card.CheckmarkHighlight));
 
-            Click(row.Toggle);
+            Tap(row.Toggle);
             Assert.Equal("{\"m\":[3],\"p\":[12]}", File.ReadAllText(SaveFile));
             var title = row.SetChapterText.TextMesh;
             Assert.Equal(FontStyles.Strikethrough, title.fontStyle);
@@ -111,7 +106,7 @@ namespace Tests
             Player.RunFrames(5);
             Assert.Equal(0.4f, title.color.a);
 
-            Click(card.Toggle);
+            Tap(card.Toggle);
             Assert.True(module.IsEnabled && card.Toggle.isOn && card.Checkmark.activeSelf);
 
             (module.IsEnabled, page.IsEnabled) = (false, true);
@@ -193,7 +188,7 @@ namespace Tests
             Assert.False(preview.TeacherPrompt.activeSelf);
             Assert.Equal("Preview/Open", preview.ButtonLoc.Term);
 
-            preview.Button.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Tap(preview.Button.GetComponent<Button>());
             Assert.False(Shown(popup) || Shown(listMenu));
             Assert.True(Shown(playMenu) && Shown(titleBar.Title));
             Assert.Equal("Fractions", Text(titleBar.Title));

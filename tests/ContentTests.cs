@@ -30,27 +30,24 @@ namespace Tests
             Resources.Add(nameof(ContentComponentFactory), factory);
         }
 
-        public static Localize Loc(string name, GameObject parent) => Scene.Add<TextMeshProUGUI>(name, parent).gameObject.AddComponent<Localize>();
-        public static string Text(Component c) => c.GetComponent<TMP_Text>().text;
-        public static void Tap(Component c) => ((IPointerClickHandler)c).OnPointerClick(new PointerEventData(EventSystem.current));
 
         public static TextContentView TextView()
         {
             var view = App.Root("TextView").AddComponent<TextContentView>();
-            view.Loc = Loc("Text", view.gameObject);
+            view.Loc = App.Label("Text", view.gameObject);
             view.Text = view.Loc.GetComponent<TextMeshProUGUI>();
             view.TooltipButton = Scene.Node("TooltipButton", view.gameObject);
             view.Tooltip = view.TooltipButton.AddComponent<Tooltip>();
             var tooltip = Scene.Node("Tooltip", view.TooltipButton, false);
             Inspector.Set(view.Tooltip, "_tooltip", tooltip);
-            view.TooltipLoc = Loc("TooltipText", tooltip);
+            view.TooltipLoc = App.Label("TooltipText", tooltip);
             return view;
         }
 
         public static ArtContentView ArtView()
         {
             var view = App.Root("ArtView").AddComponent<ArtContentView>();
-            (view.Image, view.Loc) = (Scene.Add<Image>("Image", view.gameObject), Loc("Caption", view.gameObject));
+            (view.Image, view.Loc) = (Scene.Add<Image>("Image", view.gameObject), App.Label("Caption", view.gameObject));
             view.Image.gameObject.AddComponent<ImagePreviewButton>().image = view.Image;
             return view;
         }
@@ -58,7 +55,7 @@ namespace Tests
         public static DownloadFileContentView DownloadView()
         {
             var view = App.Root("DownloadView").AddComponent<DownloadFileContentView>();
-            view.Loc = Loc("Label", view.gameObject);
+            view.Loc = App.Label("Label", view.gameObject);
             view.Text = view.Loc.GetComponent<TextMeshProUGUI>();
             view.gameObject.AddComponent<Button>().onClick.AddListener(view.OnDownload);
             return view;
@@ -119,7 +116,7 @@ namespace Tests
             Assert.Equal(("Body", 40f, false), (text.Text.text, text.Text.fontSize, text.TooltipButton.activeSelf));
             var title = (TextContentView)new TitleContent { Content = "Title/Head", FontSize = 1.5f, HasTooltip = true, TooltipContent = "Title/Tip" }.GetObject();
             Assert.Equal(("Head", 30f, true), (title.Text.text, title.Text.fontSize, title.TooltipButton.activeSelf));
-            Assert.Equal("A tip", Views.Text(title.TooltipLoc));
+            Assert.Equal("A tip", App.Text(title.TooltipLoc));
 
             title.Tooltip.OverrideShow(true);
             title.End();
@@ -143,7 +140,7 @@ namespace Tests
             Assert.Null(view.Image.sprite);
             Player.Frame();
             Assert.Same(sprite, view.Image.sprite);
-            Assert.Equal((true, "A cat"), (view.Loc.gameObject.activeSelf, Views.Text(view.Loc)));
+            Assert.Equal((true, "A cat"), (view.Loc.gameObject.activeSelf, App.Text(view.Loc)));
 
             view.End();
             Assert.Null(view.Image.sprite);
@@ -163,9 +160,9 @@ namespace Tests
             for (var i = 0; i < 3; i++)
             {
                 var slot = Scene.Add<MultiArtPicture>($"Slot{i}", prefab.gameObject);
-                (slot.Image, slot.Text) = (slot.gameObject.AddComponent<Image>(), Views.Loc("Caption", slot.gameObject));
+                (slot.Image, slot.Text) = (slot.gameObject.AddComponent<Image>(), App.Label("Caption", slot.gameObject));
             }
-            Inspector.Set(prefab, "Loc", Views.Loc("Text", prefab.gameObject)); // the editor's OnValidate collects the slots
+            Inspector.Set(prefab, "Loc", App.Label("Text", prefab.gameObject)); // the editor's OnValidate collects the slots
             Views.Factory((E.MultiArtContent, prefab));
 
             var view = (MultiArtContentView)new MultiArtContent
@@ -229,10 +226,10 @@ namespace Tests
 
             var view = App.Root("QuizView").AddComponent<QuizContentView>();
             (view.Prefab, view.WrongTerm, view.CorrectTerm) = (question, "Quiz/Wrong", "Quiz/Correct");
-            view.ResponseLoc = Views.Loc("Response", view.gameObject);
+            view.ResponseLoc = App.Label("Response", view.gameObject);
             view.ResponseText = view.ResponseLoc.GetComponent<TMP_Text>();
             view.AnswerButton = Scene.Node("AnswerButton", view.gameObject);
-            (view.AnswerTooltip, view.Bottom) = (Views.Loc("Answer", view.AnswerButton), Scene.Node("Bottom", view.gameObject).transform);
+            (view.AnswerTooltip, view.Bottom) = (App.Label("Answer", view.AnswerButton), Scene.Node("Bottom", view.gameObject).transform);
             Views.Factory((E.QuizContent, view));
             return view;
         }
@@ -256,7 +253,7 @@ namespace Tests
             (answers[0][0].Toggle.isOn, answers[1][0].Toggle.isOn, answers[1][1].Toggle.isOn) = (true, true, true);
             view.Check();
             Assert.Equal(("Correct!", colors.GoodColor, true), (view.ResponseText.text, view.ResponseText.color, view.AnswerButton.activeSelf));
-            Assert.Equal("yes; a and b", Views.Text(view.AnswerTooltip));
+            Assert.Equal("yes; a and b", App.Text(view.AnswerTooltip));
             Player.RunFrames(5);
             Assert.Equal((colors.GoodColor, colors.TextColor), (answers[1][1].AnswerText.color, answers[1][2].AnswerText.color));
 
@@ -302,16 +299,16 @@ namespace Tests
             var (bar, button) = (playPause.VideoControlBar, playPause.GetComponent<Button>());
             Player.Frame();
             Assert.Same(playPause.PlaySprite, playPause.Image.sprite);
-            Views.Tap(button);
+            App.Tap(button);
             Player.Frame();
             Assert.Equal((true, playPause.PauseSprite, 0f), (view.Player.isPlaying, playPause.Image.sprite, bar.anchoredPosition.y));
             Thread.Sleep(400);
             Player.Frame();
             Assert.Equal(-40, bar.anchoredPosition.y);
-            Views.Tap(button);
+            App.Tap(button);
             Player.Frame();
             Assert.Equal((true, 0f), (view.Player.isPlaying, bar.anchoredPosition.y));
-            Views.Tap(button);
+            App.Tap(button);
             Assert.False(view.Player.isPlaying);
 
             view.End();
@@ -366,7 +363,7 @@ namespace Tests
             Assert.True(menu.activeInHierarchy);
             Assert.Same(clip.Player.targetTexture, video.RawImage.texture);
             Assert.Equal(300f, video.Seeker.AdditionalSlider.maxValue);
-            Views.Tap(video.PlayPause2.GetComponent<Button>());
+            App.Tap(video.PlayPause2.GetComponent<Button>());
             Assert.True(clip.Player.isPlaying);
             clip.Player.frame = 42;
             Player.Frame();

@@ -16,6 +16,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.AccountTests;
+using static Tests.App;
 
 namespace Tests;
 

@@ -8,7 +8,10 @@ using NorveZo.Data.Module;
 using NorveZo.Data.Page;
 using NorveZo.Systems;
 using NorveZo.Systems.License;
+using I2.Loc;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Tests
 {
@@ -40,11 +43,18 @@ namespace Tests
 
         public static GameObject Root(string name = "Scene") => Scene.Node(name, active: false);
 
+        public static bool Shown(Component c) => c.gameObject.activeInHierarchy;
+        public static void Tap(Component c) => ((IPointerClickHandler)c).OnPointerClick(new PointerEventData(EventSystem.current));
+        public static string Text(Component c) => c.GetComponent<TMP_Text>().text;
+
+        public static Localize Label(string name, GameObject parent, bool active = true)
+            => Scene.Add<TextMeshProUGUI>(name, parent, active).gameObject.AddComponent<Localize>();
+
         public static void Language(string language, params string[] termsAndTexts)
         {
-            var source = new I2.Loc.LanguageSourceData();
+            var source = new LanguageSourceData();
             for (var i = 0; i < termsAndTexts.Length; i += 2) source.AddTerm(language, termsAndTexts[i], termsAndTexts[i + 1]);
-            I2.Loc.LocalizationManager.AddSource(source);
+            LocalizationManager.AddSource(source);
         }
     }
 

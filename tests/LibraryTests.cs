@@ -23,11 +23,7 @@ namespace Tests
             public class Props : IPooledObjectProperties { }
         }
 
-        static Item Prefab()
-        {
-            var prefab = App.Root("Item").AddComponent<Item>();
-            return prefab;
-        }
+        static Item Prefab() => App.Root("Item").AddComponent<Item>();
 
         [Fact]
         public void MarshallFactory_reuses_a_free_object_makes_a_new_one_when_none_is_free_and_drops_destroyed_ones()
@@ -52,14 +48,8 @@ namespace Tests
         public void SingletonFactory_builds_from_its_asset_and_removes_an_invalid_prefab()
         {
             App.Start(boot: false);
-            var factory = ScriptableObject.CreateInstance<ContentComponentFactory>();
             var broken = Prefab();
-            Inspector.Set(factory, "prefabs", new System.Collections.Generic.Dictionary<EContentComponent, IPooledObject>
-            {
-                [EContentComponent.TextContent] = Prefab(),
-                [EContentComponent.ArtContent] = broken,
-            });
-            Resources.Add(nameof(ContentComponentFactory), factory);
+            Views.Factory((EContentComponent.TextContent, Prefab()), (EContentComponent.ArtContent, broken));
             UnityEngine.Object.DestroyImmediate(broken.gameObject);
 
             var made = ContentComponentFactory.GetObject(EContentComponent.TextContent);

@@ -23,8 +23,6 @@ namespace Tests
             return (systems, screen);
         }
 
-        static void Press(Button button) => button.OnPointerClick(new PointerEventData(EventSystem.current));
-
         [Fact]
         public void A_typed_key_is_sent_and_refused_and_the_input_menu_comes_back()
         {
@@ -41,7 +39,7 @@ namespace Tests
             screen.Type("ABCDE", "FGHIJ", "KLMNO", "PQRST");
             Assert.True(screen.Accept.interactable);
 
-            Press(screen.Accept);
+            App.Tap(screen.Accept);
             Assert.Equal("loading", screen.ShownMenu);
             Assert.True(Player.RunUntil(() => error != null));
             Assert.Equal("IncorrectLicenceCode", error);
@@ -64,7 +62,7 @@ namespace Tests
             systems.LicenseSystem.OnError += e => error = e;
             Player.InternetReachability = NetworkReachability.NotReachable;
             screen.Type("ABCDE", "FGHIJ", "KLMNO", "PQRST");
-            Press(screen.Accept);
+            App.Tap(screen.Accept);
             Assert.Equal("NoInternetConnection", error);
             Assert.False(systems.LicenseSystem.IsLicenseChecked);
             Assert.Equal("input", screen.ShownMenu);

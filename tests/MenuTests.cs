@@ -2,14 +2,13 @@ using Example;
 using UI.Menu;
 using UnityEngine;
 using Xunit;
+using static Tests.App;
 
 namespace Tests
 {
     /// <summary>Job 17: menus.</summary>
     public class MenuTests
     {
-        static bool Shown(Component c) => c.gameObject.activeInHierarchy;
-
         [Fact]
         public void MenuController_switches_pops_up_goes_back_and_passes_quit_to_its_parent()
         {

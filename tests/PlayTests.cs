@@ -61,7 +61,7 @@ namespace Tests
             var row = App.Root("PageRow").AddComponent<PageEntry>();
             row.MainToggle = row.gameObject.AddComponent<Toggle>();
             row.MainToggle.onValueChanged.AddListener(row.OnClick);
-            row.Title = Views.Loc("Title", row.gameObject);
+            row.Title = App.Label("Title", row.gameObject);
             row.fitter = row.gameObject.AddComponent<ContentSizeFitter>();
             return row;
         }
@@ -97,7 +97,7 @@ namespace Tests
 
             Assert.Same(pages[0], menu.Window.CurrentPage);
             Assert.Equal(new[] { "Text/Title", "Text/One" }, menu.Shown.Select(v => v.Loc.Term));
-            Assert.Equal(new[] { "Start", "", "" }, menu.Rows.Select(r => Views.Text(r.Title)));
+            Assert.Equal(new[] { "Start", "", "" }, menu.Rows.Select(r => App.Text(r.Title)));
             Assert.Equal(new[] { true, false, false }, menu.Rows.Select(r => r.MainToggle.isOn));
             Assert.Equal(((false, 0.333f), (true, 1f)), (menu.Prev, menu.Next));
 
@@ -172,11 +172,11 @@ namespace Tests
             var root = App.Root("Guides");
             var guide = Scene.Add<GuideEntry>("Guide", root);
             (guide.TitleTerm, guide.DescriptionTerm, guide.DownloadUrlTerm) = ("Guide/Title", "Guide/Description", "Guide/Url");
-            (guide.Titles, guide.Descriptions) = (new[] { Views.Loc("Title", guide.gameObject) }, new[] { Views.Loc("Description", guide.gameObject) });
+            (guide.Titles, guide.Descriptions) = (new[] { App.Label("Title", guide.gameObject) }, new[] { App.Label("Description", guide.gameObject) });
             (guide.PanelAnimation, guide.ShadowAnimation) = (Animation("Panel", root), Animation("Shadow", root));
             guide.Clickouts = new[] { Scene.Node("Clickout", root, false) };
             root.SetActive(true);
-            Assert.Equal(("Teacher guide", "How to use the app"), (Views.Text(guide.Titles[0]), Views.Text(guide.Descriptions[0])));
+            Assert.Equal(("Teacher guide", "How to use the app"), (App.Text(guide.Titles[0]), App.Text(guide.Descriptions[0])));
 
             guide.OnClick();
             Assert.True(guide.Clickouts[0].activeSelf);
@@ -188,10 +188,10 @@ namespace Tests
             Assert.Equal((0f, 1f), (guide.ShadowAnimation.Lerp, guide.PanelAnimation.Lerp));
             Assert.True(Player.RunUntil(() => guide.PanelAnimation.Lerp == 0, 30));
 
-            Views.Tap(download.gameObject.GetComponent<Button>());
+            App.Tap(download.gameObject.GetComponent<Button>());
             guide.OnDownload();
             LocalizationManager.CurrentLanguage = "Deutsch";
-            Views.Tap(download.gameObject.GetComponent<Button>());
+            App.Tap(download.gameObject.GetComponent<Button>());
             guide.OnDownload();
             Assert.Equal(new[] { "https://example.org/en/sheet.pdf", "https://example.org/en/guide.pdf", "https://example.org/de/sheet.pdf",
                 "https://example.org/de/guide.pdf" }, Player.OpenedUrls);
