@@ -158,7 +158,7 @@ namespace Tests
         {
             var systems = App.Start();
             Terms();
-            var module = Catalogue.Module(3, true);
+            var (module, other) = (Catalogue.Module(3, true), Catalogue.Module(5, true));
             var root = App.Root();
             var menus = Scene.Node("Menus", root, false);
             var controller = Scene.Controller(root, menus);
@@ -170,17 +170,23 @@ namespace Tests
             var preview = PreviewPopup(popup.gameObject, list);
             var titleBar = playMenu.gameObject.AddComponent<TitleBarText>();
             titleBar.Title = Label("Title", playMenu.gameObject, false);
-            var prefab = App.Root("StudentCard").AddComponent<ModuleEntryStudent>();
-            (prefab.Title, prefab.Icon) = (Label("Title", prefab.gameObject), Scene.Add<Image>("Icon", prefab.gameObject));
+            // Scene cards, set in the Inspector: neither pooled nor begun.
+            ModuleEntryStudent Card(ModuleData m)
+            {
+                var card = Scene.Add<ModuleEntryStudent>("Card", listMenu.gameObject);
+                card.Properties = new ModuleEntryStudent.ModuleViewProperties { TitleTerm = m.Title, Module = m, Reference = list };
+                (card.Title, card.Icon) = (Label("Title", card.gameObject), Scene.Add<Image>("Icon", card.gameObject));
+                (card.Title.Term, card.Icon.sprite) = (m.Title, m.Icon);
+                return card;
+            }
+            var (card, otherCard) = (Card(module), Card(other));
             root.SetActive(true);
             controller.SwitchTo(listMenu);
-
-            var card = (ModuleEntryStudent)prefab.GetPooledObject();
-            card.transform.SetParent(listMenu.transform);
-            card.Begin(new ModuleEntryStudent.ModuleViewProperties { TitleTerm = module.Title, Module = module, Reference = list });
             Assert.Equal("Fractions", Text(card.Title));
-            Assert.Same(module.Icon, card.Icon.sprite);
 
+            otherCard.OnClick();
+            Assert.Same(other, systems.DataSystem.CurrentModule);
+            controller.Back();
             card.OnClick();
             Assert.Same(module, systems.DataSystem.CurrentModule);
             Assert.True(Shown(popup) && Shown(listMenu));

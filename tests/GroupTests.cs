@@ -255,7 +255,7 @@ public class GroupTests
     public void Student_joins_with_a_group_id_withdraws_then_opens_and_leaves_the_group_once_accepted()
     {
         Start("Ana", "Ben");
-        var math = NewGroup("Ana", "Math");
+        var (math, art) = (NewGroup("Ana", "Math"), NewGroup("Ana", "Art"));
         LogIn("Ben");
         var s = Screens.Build(student: true);
 
@@ -267,17 +267,23 @@ public class GroupTests
         s.Join.Name.text = math.ID;
         s.Join.OnClickJoin();
         Assert.True(Player.RunUntil(() => Shown(s.List)));
-        Assert.True(Player.RunUntil(() => Names(s.List.Root).SequenceEqual(new[] { "Math" })));
+        s.List.OnClickJoinGroup();
+        s.Join.Name.text = art.ID;
+        s.Join.OnClickJoin();
+        Assert.True(Player.RunUntil(() => Shown(s.List)));
+        Assert.True(Player.RunUntil(() => Names(s.List.Root).SequenceEqual(new[] { "Math", "Art" })));
         var row = Row<GroupEntry>(s.List.Root);
         Assert.False(row.MainButton.interactable);
         Assert.True(row.RemoveImage.activeSelf && !row.OpenImage.activeSelf);
         row.OnClick();
         Assert.False(Shown(s.Edit));
-        row.OnRemove();
-        Assert.Empty(Names(s.List.Root));
+        s.List.Root.GetComponentsInChildren<GroupEntry>()[1].OnRemove();
+        Assert.Equal(new[] { "Math" }, Names(s.List.Root));
+        Player.RunFrames(2);
+        Assert.Equal(math.ID, Web.OutgoingApplications.Single().Group.Id);
         Web.GetOutgoingApplications();
         Player.RunFrames(2);
-        Assert.Empty(Web.OutgoingApplications);
+        Assert.Equal(math.ID, Web.OutgoingApplications.Single().Group.Id);
 
         Join("Ben", "Ana", math);
         LogIn("Ben");

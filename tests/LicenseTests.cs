@@ -149,6 +149,23 @@ namespace Tests
             Player.PressKey(KeyCode.Return);
             navigation.OnEndEdit("x");
             Assert.Equal(1, clicks);
+
+            // A middle field inactive from the start was never woken, and Tab still passes it.
+            var chain = App.Root("Chain");
+            var fields = new TMP_InputField[3];
+            for (var i = 0; i < 3; i++)
+            {
+                fields[i] = Scene.Add<TMP_InputField>($"Field{i}", chain, i != 1);
+                fields[i].gameObject.AddComponent<KeyboardNavigation>();
+                if (i > 0) fields[i - 1].GetComponent<KeyboardNavigation>().NextElement = fields[i].GetComponent<KeyboardNavigation>();
+            }
+            chain.SetActive(true);
+            fields[0].ActivateInputField();
+            Player.Frame();
+            Player.PressKey(KeyCode.Tab);
+            Player.RunFrames(2);
+            Assert.True(fields[2].isFocused);
+            Assert.Empty(App.Errors);
         }
 
         [Fact]

@@ -16,6 +16,7 @@ namespace Tests
     public class RemoteSpeed : RemoteConfigurableMonoBehaviour
     {
         [RemoteFloat("speed")] public float Speed = 1;
+        [RemoteString("greeting")] public string Greeting = "Welcome";
     }
 
     /// <summary>Jobs 14 (appearance), 15 (performance and display) and 16 (remote config).</summary>
@@ -211,9 +212,11 @@ namespace Tests
                 App.Start();
                 Player.Frame();
                 var prefab = Scene.Add<RemoteSpeed>("Prefab", App.Root("Prefabs"));
+                prefab.Speed = 4.5f;
                 Assert.False(RemoteConfigUtility.Fetched);
                 Assert.Equal(2f, new RemoteFloat { VarKey = "speed", Value = 2 }.Value);
-                Assert.Equal(0f, UnityEngine.Object.Instantiate(prefab).Speed);
+                var offline = UnityEngine.Object.Instantiate(prefab);
+                Assert.Equal((4.5f, "Welcome"), (offline.Speed, offline.Greeting));
 
                 Environment.SetEnvironmentVariable("REMOTE_CONFIG_FILE", file);
                 App.Start();
@@ -224,7 +227,8 @@ namespace Tests
                 Assert.True(new RemoteBool { VarKey = "on" }.Value);
                 Assert.Equal("Spring", new RemoteString { VarKey = "title", Value = "Winter" }.Value);
                 Assert.Equal(2f, new RemoteFloat { VarKey = "missing", Value = 2 }.Value);
-                Assert.Equal(3.5f, UnityEngine.Object.Instantiate(prefab).Speed);
+                var fetched = UnityEngine.Object.Instantiate(prefab);
+                Assert.Equal((3.5f, "Welcome"), (fetched.Speed, fetched.Greeting));
                 Assert.Empty(App.Errors);
             }
             finally

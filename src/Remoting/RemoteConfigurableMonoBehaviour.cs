@@ -25,25 +25,23 @@ namespace Remoting
                 switch (att)
                 {
                     case RemoteBoolAttribute _:
-                        // Starts from false, so an unfetched config or missing key sets the field
-                        // to false and drops any serialized value.
-                        bool varBool = false;
+                        // Starts from the field's value, so an unfetched config or missing key keeps it.
+                        bool varBool = (bool)field.GetValue(this);
                         RemoteConfigUtility.GetBool(att.VarName, ref varBool);
                         field.SetValue(this, varBool);
                         break;
                     case RemoteFloatAttribute _:
-                        var varFloat = 0.0f;
+                        var varFloat = (float)field.GetValue(this);
                         RemoteConfigUtility.GetFloat(att.VarName, ref varFloat);
                         field.SetValue(this, varFloat);
                         break;
                     case RemoteIntAttribute _:
-                        var varInt = 0;
+                        var varInt = (int)field.GetValue(this);
                         RemoteConfigUtility.GetInt(att.VarName, ref varInt);
                         field.SetValue(this, varInt);
                         break;
                     case RemoteStringAttribute _:
-                        // Without a fetch or key the field becomes null.
-                        string varString = null;
+                        string varString = (string)field.GetValue(this);
                         RemoteConfigUtility.GetString(att.VarName, ref varString);
                         field.SetValue(this, varString);
                         break;

@@ -65,9 +65,9 @@ namespace NorveZo.UI
             {
                 _input.ActivateInputField();
             }
-            else
+            else if (NextElement != null)
             {
-                Next();
+                NextElement.Activate();
             }
         }
         void Submit()

@@ -822,7 +822,7 @@ namespace NorveZo.Systems.Web
             {
                 // The application is removed both from the user's outgoing list and from the
                 // team's incoming list, whichever holds it.
-                var listApplication = OutgoingApplications?.Find((item) => { return item.Entity.Key.Id == user.ID; });
+                var listApplication = OutgoingApplications?.Find((item) => { return item.Entity.Key.Id == user.ID && item.Group.Id == group.ID; });
                 if (listApplication != null)
                 {
                     OutgoingApplications.Remove(listApplication);

@@ -22,6 +22,8 @@ namespace NorveZo.UI.EditMode
             public ModuleListViewStudent Reference;
         }
 
+        public ModuleViewProperties Properties;
+
         public Localize Title;
         public Image Icon;
 
