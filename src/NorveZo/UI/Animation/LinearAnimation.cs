@@ -41,7 +41,7 @@ namespace NorveZo.UI.Animation
             StartCoroutine(Tween(false, time, onComplete));
         }
 
-        IEnumerator Tween(bool target, float time, Action onComplete = null)
+        IEnumerator Tween(bool target, float time, Action onComplete)
         {
             float Target() => target ? 1 : 0;
             float Sign() => target ? 1 : -1;
