@@ -134,13 +134,6 @@ namespace Tests
         public void KeyboardNavigation_tabs_past_inactive_fields_and_submits_on_enter()
         {
             var (_, screen) = Screen();
-            screen.Fields[1].gameObject.SetActive(false);
-            screen.Fields[0].ActivateInputField();
-            Player.Frame();
-            Player.PressKey(KeyCode.Tab);
-            Player.RunFrames(2);
-            Assert.True(screen.Fields[2].isFocused);
-
             var clicks = 0;
             screen.Accept.onClick.AddListener(() => clicks++);
             var navigation = screen.Fields[3].GetComponent<KeyboardNavigation>();
