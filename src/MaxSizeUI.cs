@@ -45,8 +45,7 @@ public class MaxSizeUI : UIBehaviour, ILayoutSelfController, ILayoutController
         if (!UseMaxWidth)
             return;
         
-        // sizeDelta equals the width only when both horizontal anchors coincide.
-        if (rectTransform.sizeDelta.x > MaxWidth)
+        if (rectTransform.rect.width > MaxWidth)
         {
             rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, MaxWidth);
         }
@@ -57,7 +56,7 @@ public class MaxSizeUI : UIBehaviour, ILayoutSelfController, ILayoutController
         if (!UseMaxHeight)
             return;
         
-        if (rectTransform.sizeDelta.y > MaxHeight)
+        if (rectTransform.rect.height > MaxHeight)
         {
             rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, MaxHeight);
         }

@@ -16,6 +16,8 @@ public class TakeScreenshot : MonoBehaviour, IScreenshotBehaviour
 			yield return null;
 			yield return null;
 			ScreenshotRunner.TakeScreenshot(Name, language);
+			// The capture is taken at the end of this frame, so the next language waits for it.
+			yield return null;
 		}
 	}
 }

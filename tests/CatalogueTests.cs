@@ -187,6 +187,14 @@ namespace Tests
             otherCard.OnClick();
             Assert.Same(other, systems.DataSystem.CurrentModule);
             controller.Back();
+            var pooled = Scene.Add<ModuleEntryStudent>("Pooled", listMenu.gameObject, false);
+            (pooled.Title, pooled.Icon) = (Label("Title", pooled.gameObject), Scene.Add<Image>("Icon", pooled.gameObject));
+            pooled.Begin(new ModuleEntryStudent.ModuleViewProperties { TitleTerm = other.Title, Module = other, Reference = list });
+            card.OnClick();
+            controller.Back();
+            pooled.OnClick();
+            Assert.Same(other, systems.DataSystem.CurrentModule);
+            controller.Back();
             card.OnClick();
             Assert.Same(module, systems.DataSystem.CurrentModule);
             Assert.True(Shown(popup) && Shown(listMenu));

@@ -235,6 +235,8 @@ public class GroupTests
         Assert.True(Player.RunUntil(() => Names(rows).SequenceEqual(new[] { "Ben" })));
         Assert.Empty(Web.IncomingApplications[math]);
 
+        s.C.PopupTo(s.Leave.GetComponent<Menu>()); // opened earlier for another group, then closed
+        s.C.Back();
         Row<GroupMemberEntry>(rows).OnKick();
         Assert.True(Shown(s.Kick));
         Assert.Equal("Math", s.Kick.GroupName.text);
@@ -247,6 +249,35 @@ public class GroupTests
         Web.GetGroupMembers(math);
         Player.RunFrames(1);
         Assert.Empty(Web.Groups[math].Members);
+        Assert.True(Shown(s.Edit));
+    }
+
+    [Fact]
+    public void A_new_account_creates_a_group_and_members_are_accepted_and_leave_before_any_member_list()
+    {
+        Start("Ben");
+        Web.RegisterUser("ana@school.test", "Ana", "secret1");
+        Player.RunFrames(3);
+        Web.CreateGroup("Math");
+        Player.RunFrames(2);
+        var math = Group("Math");
+        LogIn("Ben");
+        var ben = Web.UserEntity;
+        Web.ApplyToJoinGroup(math.ID);
+        LogIn("Ana");
+        Web.GetIncomingApplications(math);
+        Player.RunFrames(2);
+        var accepted = 0;
+        Web.OnAcceptJoinSuccess += () => accepted++;
+        Web.AcceptGroupApplication(math, ben);
+        Player.RunFrames(2);
+        Assert.Equal(1, accepted);
+        LogIn("Ben");
+        Assert.Contains(math, Web.Groups.Keys);
+        Web.LeaveGroup(math);
+        Player.RunFrames(2);
+        Assert.Empty(Web.Groups);
+        Assert.Empty(App.Errors);
     }
 
     // Job 12
@@ -402,5 +433,19 @@ public class GroupTests
             Player.RunFrames(60);
             root.SetActive(false);
         }
+
+        Player.RunFrames(60); // the last periodic fetch that was already scheduled
+        var systems = AppSystems.Instance;
+        Object.DestroyImmediate(systems); // not loaded yet when the component wakes
+        var early = App.Root().AddComponent<GetModificationsOnActivate>();
+        (early.Periodic, early.Period, modifications) = (true, 1, 0);
+        early.gameObject.SetActive(true);
+        var loaded = ScriptableObject.CreateInstance<AppSystems>();
+        foreach (var field in typeof(AppSystems).GetFields()) field.SetValue(loaded, field.GetValue(systems));
+        Resources.Add(nameof(AppSystems), loaded);
+        Player.RunFrames(90);
+        Assert.Equal(1, modifications);
+        Player.RunFrames(60);
+        Assert.Equal(2, modifications);
     }
 }

@@ -98,6 +98,8 @@ namespace Tests
         public void ThreadSync_runs_a_worker_threads_action_on_the_main_thread_in_a_later_frame()
         {
             App.Start();
+            new GameObject("Duplicate").AddComponent<ThreadSync>();
+            Player.Frame();
             int main = Environment.CurrentManagedThreadId, ranOn = 0;
             var worker = new Thread(() => ThreadSync.SyncMethod(() => ranOn = Environment.CurrentManagedThreadId));
             worker.Start();
@@ -131,7 +133,7 @@ namespace Tests
             var data = Encoding.UTF8.GetBytes("{\"m\":[3,7],\"p\":[12]} and more than one block");
             var encrypted = Cryptography.Encrypt(data);
             Assert.NotEqual(data, encrypted);
-            Assert.Equal(data, Cryptography.Decrypt(encrypted)[..data.Length]);
+            Assert.Equal(data, Cryptography.Decrypt(encrypted));
         }
 
         [Fact]

@@ -117,6 +117,7 @@ namespace Tests
             Inspector.Set(tooltip, "_reparent", true);
             var parent = popup.transform.parent;
             tooltip.Show(true);
+            tooltip.Show(true);
             Assert.Same(root.transform, popup.transform.parent);
             tooltip.Show(false);
             Assert.Same(parent, popup.transform.parent);

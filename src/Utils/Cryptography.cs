@@ -82,7 +82,7 @@ namespace Utils
                             using (var cryptoStream = new CryptoStream(memoryStream, iCryptoTransform, CryptoStreamMode.Read))
                             {
                                 decryptData = new byte[value.Length];
-                                cryptoStream.ReadAtLeast(decryptData, decryptData.Length, false);
+                                System.Array.Resize(ref decryptData, cryptoStream.ReadAtLeast(decryptData, decryptData.Length, false));
                             }
                         }
                     }

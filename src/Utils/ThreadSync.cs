@@ -49,7 +49,9 @@ namespace Utils
 
         void OnDestroy()
         {
-            Shutdown();
+            // A destroyed duplicate leaves the live instance's queue running.
+            if (Instance == this)
+                Shutdown();
         }
 
         /// <summary>

@@ -96,10 +96,13 @@ namespace NorveZo.UI
             {
                 if (show)
                 {
-                    // Each show records the current parent again, so showing twice records
-                    // TooltipRoot as the parent.
-                    cacheParent = _tooltip.transform.parent;
-                    cacheLocalPos = _tooltip.transform.localPosition;
+                    // The parent is recorded only while it is not TooltipRoot, so showing twice
+                    // keeps the original one.
+                    if (_tooltip.transform.parent != Singleton<TooltipRoot>.Instance.transform)
+                    {
+                        cacheParent = _tooltip.transform.parent;
+                        cacheLocalPos = _tooltip.transform.localPosition;
+                    }
 
                     _tooltip.transform.SetParent(Singleton<TooltipRoot>.Instance.transform);
                     _tooltip.transform.SetAsLastSibling();

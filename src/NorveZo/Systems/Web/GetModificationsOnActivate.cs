@@ -35,8 +35,9 @@ namespace NorveZo.Systems.Web {
                     null);
             }
             else {
-                // Retries until the registry exists, even when Periodic is off.
-                Invoke(nameof(GetMods), Period);
+                // Retries until the registry exists, even when Periodic is off, through OnEnable so
+                // that the result handler is subscribed too.
+                Invoke(nameof(OnEnable), Period);
             }
         }
 

@@ -310,7 +310,14 @@ namespace NorveZo.Systems.Web
                 Debug.Log("Created group: " + response.GroupName + "\n ID:" + response.Group.Id);
                 // The creator is recorded as admin, and both the saved and the local module data
                 // start from the default. This way the new team has no pending changes until it is
-                // edited.
+                // edited. A registration counts as a login but loads no teams, so the
+                // dictionaries may not exist yet.
+                if (Groups == null)
+                    Groups = new Dictionary<EntityKeyWrapper, GroupDataSet>();
+                if (GroupNames == null)
+                    GroupNames = new Dictionary<string, EntityKeyWrapper>();
+                if (GroupModifications == null)
+                    GroupModifications = new Dictionary<EntityKeyWrapper, string>();
                 Groups[response.Group] = new GroupDataSet()
                 {
                     GroupID = response.Group,
@@ -535,6 +542,7 @@ namespace NorveZo.Systems.Web
             },
             (error) =>
             {
+                Debug.LogError(error.ErrorMessage);
                 gettingGroups = false;
             });
         }
@@ -581,6 +589,7 @@ namespace NorveZo.Systems.Web
             },
             (error) =>
             {
+                Debug.LogError(error.ErrorMessage);
             });
         }
 
@@ -776,9 +785,9 @@ namespace NorveZo.Systems.Web
                 }
 
                 // Members is a list held by reference, so adding to it updates the struct stored
-                // in Groups without a write-back. The lineage entry reuses the title player id as
-                // the master account id.
-                Groups[group].Members.Add(
+                // in Groups without a write-back; a member list not fetched yet is left for that
+                // fetch. The lineage entry reuses the title player id as the master account id.
+                Groups[group].Members?.Add(
                     new EntityWithLineage()
                     {
                         Key = new EntityKey()
@@ -860,9 +869,10 @@ namespace NorveZo.Systems.Web
             },
             (response) =>
             {
-                // Members are matched by id. The struct is written back after the list is edited.
+                // Members are matched by id, when the list was fetched. The struct is written back
+                // after the list is edited.
                 var data = Groups[group];
-                var member = data.Members.Find((item) => { return item.Key.Id == user.ID; });
+                var member = data.Members?.Find((item) => { return item.Key.Id == user.ID; });
                 if (member != null)
                 {
                     data.Members.Remove(member);

@@ -16,12 +16,6 @@ namespace NorveZo.UI.Accounts
         public Menu Popup;
         public Menu Loading;
         private EntityKey entity;
-        private void Awake()
-        {
-            // Subscribed for the component's whole life, so any successful member removal closes
-            // this popup, kicks included.
-            AppSystems.Instance.WebSystem.OnRemoveMemberSuccess += OnLeaveGroup;
-        }
 
         private void OnDestroy()
         {
@@ -38,12 +32,15 @@ namespace NorveZo.UI.Accounts
 
         public void OnAccept()
         {
+            // Subscribed only while leaving, so a kick by an admin does not close this popup.
+            AppSystems.Instance.WebSystem.OnRemoveMemberSuccess += OnLeaveGroup;
             AppSystems.Instance.WebSystem.LeaveGroup(entity);
             Controller.SwitchTo(Loading);
         }
 
         private void OnLeaveGroup()
         {
+            AppSystems.Instance.WebSystem.OnRemoveMemberSuccess -= OnLeaveGroup;
             Controller.Quit();
             // After leaving, the parent menu backs out of the group screen, which no longer
             // applies.

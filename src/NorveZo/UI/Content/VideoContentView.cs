@@ -77,9 +77,9 @@ namespace NorveZo.UI.Content
             Player.clip = clip;
             Player.Prepare();
             SeekSlider.minValue = 0;
-            // Read right after Prepare, which is asynchronous, so frameCount can still be zero
-            // until preparation finishes.
-            SeekSlider.maxValue = Player.frameCount;
+            // Read from the clip, since the player's frameCount stays zero until the asynchronous
+            // Prepare finishes.
+            SeekSlider.maxValue = clip != null ? clip.frameCount : 0;
             SeekSlider.SetValueWithoutNotify(0);
             Player.frame = 1;
             LoadingBlock.SetActive(false);

@@ -20,9 +20,8 @@ namespace NorveZo.UI.Content
             PlayPause1.VideoView = content;
             PlayPause2.VideoView = content;
             Seeker.VideoView = content;
-            // Frame counts are copied once when shown, so a clip still preparing may show a range
-            // of 0.
-            Seeker.AdditionalSlider.maxValue = content.Player.frameCount;
+            // The range is copied from the inline slider, which has the clip's frame count.
+            Seeker.AdditionalSlider.maxValue = content.SeekSlider.maxValue;
             Seeker.AdditionalSlider.minValue = 0f;
             MenuControllerSingleton.Instance.PopupTo(ThisMenu);
         }

@@ -21,7 +21,7 @@ namespace NorveZo.UI.Content
 
             if(VideoView!=null)
                 VideoView.SeekSlider.SetValueWithoutNotify(VideoView.Player.frame);
-            if(AdditionalSlider!=null)
+            if(AdditionalSlider!=null && VideoView!=null)
                 AdditionalSlider.SetValueWithoutNotify(VideoView.Player.frame);
         }
 

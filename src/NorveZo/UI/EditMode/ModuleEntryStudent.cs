@@ -34,11 +34,12 @@ namespace NorveZo.UI.EditMode
 
         /// <summary>
         /// Runs each time the pooled card is reused, so every field is set again from the new
-        /// properties.
+        /// properties, which also replace the ones set in the Inspector.
         /// </summary>
         protected override void OnBegin()
         {
             base.OnBegin();
+            Properties = base.Properties;
 
             transform.localScale = Vector3.one;
 
