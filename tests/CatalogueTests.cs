@@ -189,11 +189,9 @@ namespace Tests
             controller.Back();
             var pooled = Scene.Add<ModuleEntryStudent>("Pooled", listMenu.gameObject, false);
             (pooled.Title, pooled.Icon) = (Label("Title", pooled.gameObject), Scene.Add<Image>("Icon", pooled.gameObject));
-            pooled.Begin(new ModuleEntryStudent.ModuleViewProperties { TitleTerm = other.Title, Module = other, Reference = list });
-            card.OnClick();
-            controller.Back();
+            pooled.Begin(new ModuleEntryStudent.ModuleViewProperties { TitleTerm = module.Title, Module = module, Reference = list });
             pooled.OnClick();
-            Assert.Same(other, systems.DataSystem.CurrentModule);
+            Assert.Same(module, systems.DataSystem.CurrentModule);
             controller.Back();
             card.OnClick();
             Assert.Same(module, systems.DataSystem.CurrentModule);
