@@ -14,7 +14,7 @@ using static Tests.App;
 
 namespace Tests;
 
-/// <summary>Job 10: the account screens on the PlayFab stand-in.</summary>
+/// <summary>The account screens on the PlayFab stand-in.</summary>
 public class AccountTests
 {
     internal static IWebSystem Web => AppSystems.Instance.WebSystem;

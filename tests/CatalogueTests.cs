@@ -20,7 +20,7 @@ using static Tests.App;
 
 namespace Tests
 {
-    /// <summary>Jobs 4 (from the cards) and 5: the module catalogue and the selection on this device.</summary>
+    /// <summary>The module catalogue, and the selection on this device made from its cards.</summary>
     public class CatalogueTests
     {
         static string SaveFile => Path.Combine(Application.persistentDataPath, "SaveData", "Data");

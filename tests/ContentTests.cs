@@ -96,7 +96,7 @@ namespace Tests
         }
     }
 
-    /// <summary>Jobs 6 (each content view), 7 (quiz) and 8 (video and picture viewing).</summary>
+    /// <summary>Each content view, the quiz, and video and picture viewing.</summary>
     public class ContentTests
     {
         static void Start(params string[] englishTerms)

@@ -20,7 +20,7 @@ using static Tests.App;
 
 namespace Tests;
 
-/// <summary>Jobs 11, 12 and 13: class groups on the PlayFab stand-in, teacher and student in one process.</summary>
+/// <summary>Class groups on the PlayFab stand-in, teacher and student in one process.</summary>
 public class GroupTests
 {
     static string[] Names(Component rows) => rows.GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
@@ -141,7 +141,7 @@ public class GroupTests
         }
     }
 
-    // Job 11
+    // Teacher's groups
 
     [Fact]
     public void Teacher_creates_a_group_from_the_list_and_it_opens_in_the_edit_view()
@@ -280,7 +280,7 @@ public class GroupTests
         Assert.Empty(App.Errors);
     }
 
-    // Job 12
+    // Student's groups
 
     [Fact]
     public void Student_joins_with_a_group_id_withdraws_then_opens_and_leaves_the_group_once_accepted()
@@ -337,7 +337,7 @@ public class GroupTests
         Assert.Empty(Names(s.List.Root));
     }
 
-    // Job 13
+    // Per-group module selection
 
     /// <summary>The teacher's editor: the groups dropdown, a module card and the update button.</summary>
     static (TMP_Dropdown, ModuleEntry, UpdateModificationsButton) Editor(ModuleData module, out GameObject root)

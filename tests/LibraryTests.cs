@@ -15,7 +15,7 @@ using static NorveZo.Data.Content.ContentComponent;
 
 namespace Tests
 {
-    /// <summary>Job 21: the library parts.</summary>
+    /// <summary>The library parts.</summary>
     public class LibraryTests
     {
         public class Item : PooledObject<Item.Props>

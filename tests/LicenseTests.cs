@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 2: the licence screen and key entry, behind the check that stays in force; job 3's form helpers.</summary>
+    /// <summary>The licence screen and key entry, behind the check that stays in force, and the form helpers.</summary>
     public class LicenseTests
     {
         static (AppSystems, LicenseScene) Screen()

@@ -6,7 +6,7 @@ using static Tests.App;
 
 namespace Tests
 {
-    /// <summary>Job 17: menus.</summary>
+    /// <summary>Menus.</summary>
     public class MenuTests
     {
         [Fact]

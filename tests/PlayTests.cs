@@ -15,7 +15,7 @@ using static NorveZo.Data.Content.ContentComponent;
 
 namespace Tests
 {
-    /// <summary>Jobs 6 (playing a module) and 9 (downloads and guides).</summary>
+    /// <summary>Playing a module, downloads and guides.</summary>
     public class PlayTests
     {
         /// <summary>The play menu: its controller on the root (the list's rows call it), the content window, the page list.</summary>

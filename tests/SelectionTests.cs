@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 4 at system level: the selection saved on this device with no group.</summary>
+    /// <summary>At system level: the module and page selection saved on this device with no group.</summary>
     public class SelectionTests
     {
         static string SaveFile => Path.Combine(Application.persistentDataPath, "SaveData", "Data");

@@ -19,7 +19,7 @@ namespace Tests
         [RemoteString("greeting")] public string Greeting = "Welcome";
     }
 
-    /// <summary>Jobs 14 (appearance), 15 (performance and display) and 16 (remote config).</summary>
+    /// <summary>Appearance, performance and display, remote config.</summary>
     public class SettingsTests
     {
         static ColorPresetSet Preset(Graphic graphic)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 1: start-up with the example's assets.</summary>
+    /// <summary>Start-up with the example's assets.</summary>
     public class StartupTests
     {
         [Fact]

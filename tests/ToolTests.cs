@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 18 (splash screen), 19 (screenshots) and 20 (layout and animation helpers).</summary>
+    /// <summary>The splash screen, screenshots, layout and animation helpers.</summary>
     public class ToolTests
     {
         [Fact]

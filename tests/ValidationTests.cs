@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 3: the validators.</summary>
+    /// <summary>The validators.</summary>
     public class ValidationTests
     {
         [Fact]
