@@ -23,34 +23,34 @@ namespace NorveZo.UI.Accounts
         /// </summary>
         private void OnDestroy()
         {
-            var w = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
-            w.OnCreateGroup -= OnCreateGroup;
-            w.OnCreateGroupError -= OnCreateGroupError;
+            var webSystem = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
+            webSystem.OnCreateGroup -= OnCreateGroup;
+            webSystem.OnCreateGroupError -= OnCreateGroupError;
         }
 
         public void OnClickCreate()
         {
-            var w = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
+            var webSystem = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
             // Subscribes per request; both result handlers unsubscribe both events, so each
             // request is handled once.
-            w.OnCreateGroup += OnCreateGroup;
-            w.OnCreateGroupError += OnCreateGroupError;
-            w.CreateGroup(Name.text);
+            webSystem.OnCreateGroup += OnCreateGroup;
+            webSystem.OnCreateGroupError += OnCreateGroupError;
+            webSystem.CreateGroup(Name.text);
             Controller.SwitchTo(Loader);
         }
 
         void OnCreateGroupError(PlayFabErrorCode code) {
-            var w = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
-            w.OnCreateGroup -= OnCreateGroup;
-            w.OnCreateGroupError -= OnCreateGroupError;
+            var webSystem = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
+            webSystem.OnCreateGroup -= OnCreateGroup;
+            webSystem.OnCreateGroupError -= OnCreateGroupError;
             Controller.Back();
         }
 
         void OnCreateGroup(EntityKeyWrapper groupID)
         {
-            var w = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
-            w.OnCreateGroup -= OnCreateGroup;
-            w.OnCreateGroupError -= OnCreateGroupError;
+            var webSystem = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
+            webSystem.OnCreateGroup -= OnCreateGroup;
+            webSystem.OnCreateGroupError -= OnCreateGroupError;
             
             // Two Back calls leave both the loader and the create screen before the new group
             // opens.

@@ -24,7 +24,7 @@ namespace NorveZo.UI.Accounts
 
             // GroupEdit.CurrentGroup must be a key in WebSystem.Groups, or the lookup above
             // throws.
-            Popup.Show(name, (EntityKey)GroupEdit.CurrentGroup);
+            Popup.Show(name, GroupEdit.CurrentGroup);
         }
     }
 }

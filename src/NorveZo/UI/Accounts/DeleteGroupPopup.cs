@@ -40,7 +40,7 @@ namespace NorveZo.UI.Accounts
         public void OnAccept()
         {
             SingletonScriptableObject<AppSystems>.Instance.WebSystem
-                .DeleteGroup((EntityKeyWrapper)_entity);
+                .DeleteGroup(_entity);
             Controller.SwitchTo(Loading);
         }
 

@@ -52,10 +52,10 @@ namespace NorveZo.UI.Accounts
         public void OpenGroup(EntityKeyWrapper group)
         {
             CurrentGroup = group;
-            var w = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
-            var gd = w.Groups[CurrentGroup];
+            var webSystem = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
+            var groupData = webSystem.Groups[CurrentGroup];
 
-            var name = gd.GroupName;
+            var name = groupData.GroupName;
             // Drops the last six characters of the stored name before showing it. Group names
             // shorter than six characters throw here.
             var trimmed = name.Substring(0, name.Length - 6).Trim();
@@ -64,11 +64,11 @@ namespace NorveZo.UI.Accounts
 
             // Only the local admin sees the ID, QR code, delete button and rename; other members
             // can only leave.
-            if (gd.IsLocalAdmin)
+            if (groupData.IsLocalAdmin)
             {
                 QRCode.SetActive(true);
                 ID.gameObject.SetActive(true);
-                ID.SetValue(gd.GroupID.ID);
+                ID.SetValue(groupData.GroupID.ID);
                 LeaveButton.SetActive(false);
                 DeleteButton.SetActive(true);
                 NameButton.interactable = true;
@@ -83,7 +83,7 @@ namespace NorveZo.UI.Accounts
             }
 
             // The member list fills in later through the OnGetMembers event.
-            w.GetGroupMembersChained(CurrentGroup);
+            webSystem.GetGroupMembersChained(CurrentGroup);
         }
 
         void OnGetMembers(EntityKeyWrapper entityKey)
@@ -99,42 +99,42 @@ namespace NorveZo.UI.Accounts
         void Refresh()
         {
             DisableAll();
-            var w = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
+            var webSystem = SingletonScriptableObject<AppSystems>.Instance.WebSystem;
             // Applications may not be loaded yet, or may have no entry for this group; in either
             // case none are shown.
-            if (w.IncomingApplications != null)
-                if (w.IncomingApplications.TryGetValue(CurrentGroup, out var l))
+            if (webSystem.IncomingApplications != null)
+                if (webSystem.IncomingApplications.TryGetValue(CurrentGroup, out var incoming))
                 {
-                    foreach (var a in l)
+                    foreach (var application in incoming)
                     {
-                        var go = FactorySystem.MarshallFactory.GetPooledObject(Prefab) as GroupMemberEntry;
-                        go.transform.SetParent(Root);
-                        go.Begin(new GroupMemberEntry.GroupMemberEntryProperties()
+                        var entry = FactorySystem.MarshallFactory.GetPooledObject(Prefab) as GroupMemberEntry;
+                        entry.transform.SetParent(Root);
+                        entry.Begin(new GroupMemberEntry.GroupMemberEntryProperties()
                         {
-                            Entity = a.Entity,
+                            Entity = application.Entity,
                             IsApplication = true,
                             Reference = this,
-                            Group = (EntityKey)CurrentGroup
+                            Group = CurrentGroup
                         });
-                        applications.Add(go);
+                        applications.Add(entry);
                     }
                 }
 
-            var g = w.Groups[CurrentGroup].Members;
-            if (g != null)
+            var members = webSystem.Groups[CurrentGroup].Members;
+            if (members != null)
             {
-                foreach (var m in g)
+                foreach (var member in members)
                 {
-                    var go = FactorySystem.MarshallFactory.GetPooledObject(Prefab) as GroupMemberEntry;
-                    go.transform.SetParent(Root);
-                    go.Begin(new GroupMemberEntry.GroupMemberEntryProperties()
+                    var entry = FactorySystem.MarshallFactory.GetPooledObject(Prefab) as GroupMemberEntry;
+                    entry.transform.SetParent(Root);
+                    entry.Begin(new GroupMemberEntry.GroupMemberEntryProperties()
                     {
-                        Entity = m,
+                        Entity = member,
                         IsApplication = false,
                         Reference = this,
-                        Group = (EntityKey)CurrentGroup
+                        Group = CurrentGroup
                     });
-                    regulars.Add(go);
+                    regulars.Add(entry);
                 }
             }
         }

@@ -45,7 +45,7 @@ namespace NorveZo.UI.Accounts
             // Subscribed only for this removal; the error handler unsubscribes itself, and a
             // success leaves the subscription in place.
             AppSystems.Instance.WebSystem.OnRemoveApplicationError += OnRemoveApplicationError;
-            AppSystems.Instance.WebSystem.RemoveGroupApplication(Properties.GroupID, new EntityKey { Id = AppSystems.Instance.WebSystem.UserEntity.ID, Type = "title_player_account" });
+            AppSystems.Instance.WebSystem.RemoveGroupApplication(Properties.GroupID, new EntityKey { Id = AppSystems.Instance.WebSystem.UserEntity.ID, Type = Systems.Web.PlayFabWebSystem.EntityKeyType.TITLE_PLAYER_ACCOUNT });
             // The row is returned to the pool straight away, before the server answers; on error
             // the list view is reloaded to bring it back.
             End();
@@ -92,7 +92,7 @@ namespace NorveZo.UI.Accounts
             }
         }
 
-        private void OnRemoveApplicationError(PlayFabErrorCode obj)
+        private void OnRemoveApplicationError(PlayFabErrorCode code)
         {
             AppSystems.Instance.WebSystem.OnRemoveApplicationError -= OnRemoveApplicationError;
             // Calling OnEnable again asks the server for groups and applications, and the row is

@@ -26,12 +26,12 @@ namespace NorveZo.UI.Accounts
         
         private void Start()
         {
-            var login = AppSystems.Instance.WebSystem;
-            login.OnGetGroups += OnGetGroups;
-            login.OnGetOutgoingApplicationsSuccess += OnGetGroups;
-            Username.text = login.UserProfile.DisplayName;
+            var webSystem = AppSystems.Instance.WebSystem;
+            webSystem.OnGetGroups += OnGetGroups;
+            webSystem.OnGetOutgoingApplicationsSuccess += OnGetGroups;
+            Username.text = webSystem.UserProfile.DisplayName;
             // Only the first contact email is shown; a non-null but empty list would throw here.
-            Email.text = login.UserProfile.ContactEmailAddresses != null ? login.UserProfile.ContactEmailAddresses[0].EmailAddress : "";
+            Email.text = webSystem.UserProfile.ContactEmailAddresses != null ? webSystem.UserProfile.ContactEmailAddresses[0].EmailAddress : "";
             Refresh();
         }
 
@@ -48,9 +48,9 @@ namespace NorveZo.UI.Accounts
 
         private void OnDestroy()
         {
-            var login = AppSystems.Instance.WebSystem;
-            login.OnGetGroups -= OnGetGroups;
-            login.OnGetOutgoingApplicationsSuccess -= OnGetGroups;
+            var webSystem = AppSystems.Instance.WebSystem;
+            webSystem.OnGetGroups -= OnGetGroups;
+            webSystem.OnGetOutgoingApplicationsSuccess -= OnGetGroups;
         }
 
         public void OnClickCreateGroup()
@@ -76,7 +76,7 @@ namespace NorveZo.UI.Accounts
             _entries.Clear();
             if (AppSystems.Instance.WebSystem.OutgoingApplications != null)
             {
-                foreach (var pair in AppSystems.Instance.WebSystem.OutgoingApplications)
+                foreach (var application in AppSystems.Instance.WebSystem.OutgoingApplications)
                 {
 
                     var newEntry = (GroupEntry)FactorySystem.MarshallFactory.GetPooledObject(ButtonPrefab);
@@ -85,7 +85,7 @@ namespace NorveZo.UI.Accounts
                     newEntry.transform.SetParent(Root);
                     newEntry.Begin(new GroupEntry.GroupEntryProperties
                     {
-                        GroupID = pair.Group,
+                        GroupID = application.Group,
                         Reference = this,
                         IsApplication = true
                     });

@@ -88,7 +88,7 @@ namespace NorveZo.UI.Accounts
             entityKey = Properties.Entity.Key;
             // The display id comes from the master_player_account lineage entry; when that key is
             // missing the indexer throws.
-            id = Properties.Entity.Lineage["master_player_account"].Id;
+            id = Properties.Entity.Lineage[Systems.Web.PlayFabWebSystem.EntityKeyType.MASTER_PLAYER_ACCOUNT].Id;
             Name.text = id;
             AppSystems.Instance.WebSystem.OnGetMemberName.Add(id, OnNameGet);
             AppSystems.Instance.WebSystem.GetMemberName(id);

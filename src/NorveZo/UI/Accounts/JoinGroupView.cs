@@ -20,34 +20,34 @@ namespace NorveZo.UI.Accounts
 
         private void OnDestroy()
         {
-            var login = AppSystems.Instance.WebSystem;
-            login.OnApplyJoinSuccess -= OnApplyJoinGroup;
-            login.OnApplyJoinError -= OnApplyJoinGroupError;
+            var webSystem = AppSystems.Instance.WebSystem;
+            webSystem.OnApplyJoinSuccess -= OnApplyJoinGroup;
+            webSystem.OnApplyJoinError -= OnApplyJoinGroupError;
         }
 
         public void OnClickJoin()
         {
-            var login = AppSystems.Instance.WebSystem;
-            login.OnApplyJoinSuccess += OnApplyJoinGroup;
-            login.OnApplyJoinError += OnApplyJoinGroupError;
-            login.ApplyToJoinGroup(Name.text);
+            var webSystem = AppSystems.Instance.WebSystem;
+            webSystem.OnApplyJoinSuccess += OnApplyJoinGroup;
+            webSystem.OnApplyJoinError += OnApplyJoinGroupError;
+            webSystem.ApplyToJoinGroup(Name.text);
             Controller.SwitchTo(Loader);
         }
 
         private void OnApplyJoinGroupError(PlayFabErrorCode code)
         {
-            var login = AppSystems.Instance.WebSystem;
-            login.OnApplyJoinSuccess -= OnApplyJoinGroup;
-            login.OnApplyJoinError -= OnApplyJoinGroupError;
+            var webSystem = AppSystems.Instance.WebSystem;
+            webSystem.OnApplyJoinSuccess -= OnApplyJoinGroup;
+            webSystem.OnApplyJoinError -= OnApplyJoinGroupError;
             // Error: one Back leaves the loader and returns to the join form.
             Controller.Back();
         }
 
         private void OnApplyJoinGroup()
         {
-            var login = AppSystems.Instance.WebSystem;
-            login.OnApplyJoinSuccess -= OnApplyJoinGroup;
-            login.OnApplyJoinError -= OnApplyJoinGroupError;
+            var webSystem = AppSystems.Instance.WebSystem;
+            webSystem.OnApplyJoinSuccess -= OnApplyJoinGroup;
+            webSystem.OnApplyJoinError -= OnApplyJoinGroupError;
             // Success: two Backs close both the loader and the join form.
             Controller.Back();
             Controller.Back();

@@ -108,18 +108,18 @@ namespace NorveZo.UI.Accounts
             // Saved every time, so unticking Remember turns the prefill off on the next open.
             PlayerPrefs.SetInt(REMEMBER_KEY, RememberToggle.isOn ? 1 : 0);
 
-            var login = AppSystems.Instance.WebSystem;
+            var webSystem = AppSystems.Instance.WebSystem;
             // Handlers are attached for each attempt and both detach whichever callback fires, so
             // repeated attempts do not stack.
-            login.OnLoginSuccess += OnLoginSuccess;
-            login.OnLoginError += OnLoginError;
+            webSystem.OnLoginSuccess += OnLoginSuccess;
+            webSystem.OnLoginError += OnLoginError;
             if (LoginToggle.isOn)
             {
-                login.LoginUser(LoginUsername.text, LoginPassword.text);
+                webSystem.LoginUser(LoginUsername.text, LoginPassword.text);
             }
             else
             {
-                login.RegisterUser(RegisterEmail.text, RegisterName.text, RegisterPassword.text);
+                webSystem.RegisterUser(RegisterEmail.text, RegisterName.text, RegisterPassword.text);
             }
             // Only the register password is cleared; the login password stays in its field.
             RegisterPassword.text = "";
@@ -137,9 +137,9 @@ namespace NorveZo.UI.Accounts
 
         private void OnLoginError(PlayFabErrorCode code)
         {
-            var login = AppSystems.Instance.WebSystem;
-            login.OnLoginSuccess -= OnLoginSuccess;
-            login.OnLoginError -= OnLoginError;
+            var webSystem = AppSystems.Instance.WebSystem;
+            webSystem.OnLoginSuccess -= OnLoginSuccess;
+            webSystem.OnLoginError -= OnLoginError;
             if (StudentMode)
             {
                 LoginController.Back();
@@ -154,11 +154,11 @@ namespace NorveZo.UI.Accounts
             ErrorText.enabled = true;
         }
 
-        private void OnLoginSuccess(string obj)
+        private void OnLoginSuccess(string email)
         {
-            var login = AppSystems.Instance.WebSystem;
-            login.OnLoginSuccess -= OnLoginSuccess;
-            login.OnLoginError -= OnLoginError;
+            var webSystem = AppSystems.Instance.WebSystem;
+            webSystem.OnLoginSuccess -= OnLoginSuccess;
+            webSystem.OnLoginError -= OnLoginError;
             if (StudentMode)
             {
                 ParentController.Back();
