@@ -15,11 +15,10 @@ public class PressButtonFromListScreenshotBehaviour : MonoBehaviour, IScreenshot
 	{
 		while (true)
 		{
-			Button[] componentsInChildren = Root.GetComponentsInChildren<Button>(includeInactive: true);
-			if (componentsInChildren != null)
+			Button[] buttons = Root.GetComponentsInChildren<Button>(includeInactive: true);
+			if (buttons != null)
 			{
-				Button[] array = componentsInChildren;
-				foreach (Button button in array)
+				foreach (Button button in buttons)
 				{
 					if (button.name == NameCheck)
 					{

@@ -15,10 +15,10 @@ public class ScreenshotRunner : SerializedMonoBehaviour
 	{
 		// The list is rebuilt from every IScreenshotBehaviour under this object, inactive ones
 		// included.
-		IScreenshotBehaviour[] componentsInChildren = GetComponentsInChildren<IScreenshotBehaviour>(includeInactive: true);
-		if (componentsInChildren != null)
+		IScreenshotBehaviour[] behaviours = GetComponentsInChildren<IScreenshotBehaviour>(includeInactive: true);
+		if (behaviours != null)
 		{
-			ScreenshotBehaviours = componentsInChildren.ToList();
+			ScreenshotBehaviours = behaviours.ToList();
 		}
 	}
 
@@ -33,12 +33,12 @@ public class ScreenshotRunner : SerializedMonoBehaviour
 	public static void TakeScreenshot(string name, string lang)
 	{
 		// Example: a 1920x1080 screen with lang "English" gives dataPath/SS/1920x1080/English/.
-		string text = $"{Application.dataPath}/SS/{Screen.width}x{Screen.height}/{lang}/";
-		if (!Directory.Exists(text))
+		string directory = $"{Application.dataPath}/SS/{Screen.width}x{Screen.height}/{lang}/";
+		if (!Directory.Exists(directory))
 		{
-			Directory.CreateDirectory(text);
+			Directory.CreateDirectory(directory);
 		}
 		// The PNG is written at the end of the current frame.
-		ScreenCapture.CaptureScreenshot(text + name + ".png");
+		ScreenCapture.CaptureScreenshot(directory + name + ".png");
 	}
 }

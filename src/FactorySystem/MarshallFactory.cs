@@ -46,11 +46,11 @@ namespace FactorySystem
             IPooledObject poolObject = null;
             // The first free entry is returned with Free left true, so the caller must mark it
             // busy or the next call hands out the same object.
-            foreach (IPooledObject storedProjectile in pooledObjects)
+            foreach (IPooledObject stored in pooledObjects)
             {
-                if (storedProjectile.Free)
+                if (stored.Free)
                 {
-                    poolObject = storedProjectile;
+                    poolObject = stored;
                     pool[hash] = pooledObjects;
                     return poolObject;
                 }

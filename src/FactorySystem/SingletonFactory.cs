@@ -71,15 +71,15 @@ namespace FactorySystem
             IPooledObject newInstance = null;
             
             // A free entry is returned without clearing Free; marking it busy is up to the caller.
-            foreach(var instance in Pools[type])
-                if(instance.Free)
+            foreach(var pooled in Pools[type])
+                if(pooled.Free)
                 {
-                    newInstance = instance;
+                    newInstance = pooled;
                     return newInstance;
                 }
    
-            var behaviour = prefabs[type];
-            if (behaviour == null || behaviour.behaviour == null)
+            var prefab = prefabs[type];
+            if (prefab == null || prefab.behaviour == null)
             {
                 Debug.LogError($"Removing invalid [<b>{type.ToString()}</b>] from factory [<b>{typeof(TSingleton).Name}</b>]", this);
                 // The key is removed from Pools only, so later calls for this type throw on the
@@ -88,7 +88,7 @@ namespace FactorySystem
                 return null;
             }
             
-            var instantiation = Instantiate(behaviour.behaviour, Vector3.zero, Quaternion.identity);
+            var instantiation = Instantiate(prefab.behaviour, Vector3.zero, Quaternion.identity);
             if (instantiation is IPooledObject pooledObject)
             {
                 newInstance = pooledObject;
@@ -99,7 +99,7 @@ namespace FactorySystem
             }
             else
             {
-                Debug.LogError($"{behaviour.behaviour} is not of type IPooledObject");
+                Debug.LogError($"{prefab.behaviour} is not of type IPooledObject");
                 return null;
             }
 
@@ -114,10 +114,10 @@ namespace FactorySystem
         {
             foreach(var pool in Pools)
             {
-                foreach(var projectile in pool.Value)
+                foreach(var pooledObject in pool.Value)
                 {
-                    if(projectile != null && projectile.behaviour != null)
-                        DestroyImmediate(projectile.gameObject); 
+                    if(pooledObject != null && pooledObject.behaviour != null)
+                        DestroyImmediate(pooledObject.gameObject); 
                 }
                 pool.Value.Clear();
 

@@ -65,46 +65,46 @@ namespace FactorySystem
             //clear destroyed items
             Frees[type].RemoveAll(item => item==null || item.behaviour == null); 
                 
-            IStackPooledObject<TEnum>   instance = null;
+            IStackPooledObject<TEnum>   result = null;
 
             // The oldest returned object is reused first; Type and Factory are set again so that a
             // later Return files it under the right key.
             if (Frees[type].Count > 0)
             {
-                instance = Frees[type][0];
+                result = Frees[type][0];
                 Frees[type].RemoveAt(0);
-                instance.Type = type;
-                instance.Factory = this;
-                instance.Free = false;
+                result.Type = type;
+                result.Factory = this;
+                result.Free = false;
                 
-                return instance;
+                return result;
             }
                 
             // type must map to a prefab entry with a behaviour; the entry is dereferenced without
             // a check.
-            var behaviour = prefabs[type];
-            var newInstance = Instantiate(behaviour.behaviour, Vector3.zero, Quaternion.identity);
-            if (newInstance is IStackPooledObject<TEnum> projectile)
+            var prefab = prefabs[type];
+            var newInstance = Instantiate(prefab.behaviour, Vector3.zero, Quaternion.identity);
+            if (newInstance is IStackPooledObject<TEnum> created)
             {
                     
-                instance = projectile;
-                instance.Free = false;
-                instance.Factory = this;
-                instance.Type = type;
+                result = created;
+                result.Free = false;
+                result.Factory = this;
+                result.Type = type;
 
                 // New instances go only into Pools; they reach Frees only through Return.
-                Pools[type].Add(instance);
+                Pools[type].Add(result);
                 Pools[type].RemoveAll(item => item==null || item.behaviour == null); //clear destroyed items
                 
                
             }
             else
             {
-                Debug.LogError($"{behaviour.behaviour} is not of type IProjectile");
+                Debug.LogError($"{prefab.behaviour} is not of type IStackPooledObject");
                 return null;
             }
             
-            return instance;
+            return result;
         }       
         
 
@@ -114,10 +114,10 @@ namespace FactorySystem
             
             foreach(var pool in Pools)
             {
-                foreach(var projectile in pool.Value)
+                foreach(var pooledObject in pool.Value)
                 {
-                    if(projectile != null && projectile.behaviour != null)
-                        DestroyImmediate(projectile.gameObject); 
+                    if(pooledObject != null && pooledObject.behaviour != null)
+                        DestroyImmediate(pooledObject.gameObject); 
                 }
                 pool.Value.Clear();
 
@@ -126,10 +126,10 @@ namespace FactorySystem
             // Frees is cleared separately from Pools, since the same object can be listed in both.
             foreach (var pool in Frees)
             {
-                foreach(var projectile in pool.Value)
+                foreach(var pooledObject in pool.Value)
                 {
-                    if(projectile != null && projectile.behaviour != null)
-                        DestroyImmediate(projectile.gameObject); 
+                    if(pooledObject != null && pooledObject.behaviour != null)
+                        DestroyImmediate(pooledObject.gameObject); 
                 }
                 pool.Value.Clear();
 

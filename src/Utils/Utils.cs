@@ -22,15 +22,15 @@ namespace Utils
             return (value - from1) / (to1 - from1) * (to2 - from2) + from2;
         }
 
-        public static bool IsIndexInRange(this Array enumerable, int index)
+        public static bool IsIndexInRange(this Array array, int index)
         {
             // A null array counts as out of range rather than throwing.
-            return enumerable != null && index >= 0 && index < enumerable.Length;
+            return array != null && index >= 0 && index < array.Length;
         }
 
-        public static bool IsIndexInRange(this ICollection enumerable, int index)
+        public static bool IsIndexInRange(this ICollection collection, int index)
         {
-            return enumerable != null && index >= 0 && index < enumerable.Count;
+            return collection != null && index >= 0 && index < collection.Count;
         }
 
         /// <summary>
