@@ -48,8 +48,7 @@ namespace NorveZo.UI.Content
 
         private void OpSpriteReady(AsyncOperationHandle<Sprite> handle)
         {
-            var sprite = handle.Result;
-            Image.sprite = sprite;
+            Image.sprite = handle.Result;
         }
     }
 }

@@ -26,14 +26,14 @@ namespace NorveZo.UI.Content
 
         public void AddAnswer(string answer, bool correct, bool random)
         {
-            var toggle = FactorySystem.MarshallFactory.GetPooledObject(Prefab) as QuizAnswer;
+            var answerView = FactorySystem.MarshallFactory.GetPooledObject(Prefab) as QuizAnswer;
             // ReSharper disable once PossibleNullReferenceException
-            toggle.transform.SetParent(transform);
-            toggle.transform.SetAsLastSibling();
-            // Shuffling runs before the new toggle's Begin, so every answer already under this
+            answerView.transform.SetParent(transform);
+            answerView.transform.SetAsLastSibling();
+            // Shuffling runs before the new answer's Begin, so every answer already under this
             // transform, including the new one, is reordered.
             if (random) RandomizeAnswers();
-            toggle.Begin(new QuizAnswer.QuizAnswerProperties
+            answerView.Begin(new QuizAnswer.QuizAnswerProperties
             {
                 Answer = answer,
                 Reference = this,
@@ -41,7 +41,7 @@ namespace NorveZo.UI.Content
                 Correct = correct,
                 FontSize = Properties.FontSize
             });
-            answers.Add(toggle);
+            answers.Add(answerView);
         }
 
         /// <summary>
@@ -104,8 +104,8 @@ namespace NorveZo.UI.Content
         private void DisableAll()
         {
             answers ??= new List<QuizAnswer>();
-            foreach (var q in answers)
-                q.End();
+            foreach (var answer in answers)
+                answer.End();
             answers.Clear();
         }
 

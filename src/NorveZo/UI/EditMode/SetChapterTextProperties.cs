@@ -19,10 +19,10 @@ namespace NorveZo.UI.EditMode
         public void Set(bool state)
         {
             TextMesh.fontStyle = state ? FontStyles.Normal : FontStyles.Strikethrough;
-            var oldColor = TextMesh.color;
-            oldColor.a = state ? EnabledAlpha : DisabledAlpha;
+            var color = TextMesh.color;
+            color.a = state ? EnabledAlpha : DisabledAlpha;
             ColorSet.Alpha = state ? EnabledAlpha : DisabledAlpha;
-            TextMesh.color = oldColor;
+            TextMesh.color = color;
         }
     }
 }
