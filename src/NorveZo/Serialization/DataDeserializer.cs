@@ -20,26 +20,26 @@ namespace NorveZo.Serialization
 		
 		public void Deserialize(string input)
 		{
-			data daty = new data();
+			data loaded = new data();
 
 			try
 			{
-				daty = JsonUtility.FromJson<data>(input);
+				loaded = JsonUtility.FromJson<data>(input);
 			}
 			catch
 			{
-				daty.p = new int[0];
-				daty.m = new int[0];
+				loaded.p = new int[0];
+				loaded.m = new int[0];
 			}
 
 			foreach (var pair in ModuleIDSet.Instance.IDsToSet)
 			{
-				pair.Value.IsEnabled = daty.m.Contains(pair.Key);
+				pair.Value.IsEnabled = loaded.m.Contains(pair.Key);
 			}
 
 			foreach (var pair in PageIDSet.Instance.IDsToSet)
 			{
-				pair.Value.IsEnabled = !daty.p.Contains(pair.Key);
+				pair.Value.IsEnabled = !loaded.p.Contains(pair.Key);
 			}
 		}
 	}

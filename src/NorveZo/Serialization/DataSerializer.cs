@@ -31,14 +31,12 @@ namespace NorveZo.Serialization
 
 			for (var i = 0; i < moduleSave.Count; i++)
 			{
-				var t = moduleSave[i];
-				d.m[i] = t;
+				d.m[i] = moduleSave[i];
 			}
 
 			for (var i = 0; i < pageSave.Count; i++)
 			{
-				var t = pageSave[i];
-				d.p[i] = t;
+				d.p[i] = pageSave[i];
 			}
 
 			var serialize = JsonUtility.ToJson(d);

@@ -36,8 +36,8 @@ namespace NorveZo.Systems.Data
 			if (webSystem.IsLoggedIn && group != default && webSystem.GroupModifications.ContainsKey(group))
 			{
 				Debug.Log("Loading data from web");
-				var daty = webSystem.GroupModifications[group];
-				SingletonScriptableObject<AppSystems>.Instance.Deserializer.Deserialize(daty);
+				var modifications = webSystem.GroupModifications[group];
+				SingletonScriptableObject<AppSystems>.Instance.Deserializer.Deserialize(modifications);
 				OnLoadModuleData?.Invoke();
 			}
 			else

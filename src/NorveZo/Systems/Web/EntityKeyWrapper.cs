@@ -39,7 +39,7 @@ namespace NorveZo.Systems.Web {
         public static implicit operator PlayFab.GroupsModels.EntityKey(EntityKeyWrapper a) {
             return new PlayFab.GroupsModels.EntityKey {
                 Id = a.ID,
-                Type = "group"
+                Type = PlayFabWebSystem.EntityKeyType.GROUP
             };
         }
 

@@ -14,7 +14,7 @@ namespace NorveZo.Systems.Web {
         /// True while a fetch is outstanding, so several results arriving between fetches schedule
         /// only one repeat.
         /// </summary>
-        private bool _switch;
+        private bool _fetchPending;
 
         private void OnEnable() {
             if (AppSystems.Instance != null) {
@@ -33,7 +33,7 @@ namespace NorveZo.Systems.Web {
         private void GetGroups() {
             if (AppSystems.Instance != null) {
                 AppSystems.Instance.WebSystem.GetGroups(false);
-                _switch = true;
+                _fetchPending = true;
             }
         }
 
@@ -44,9 +44,9 @@ namespace NorveZo.Systems.Web {
                 return;
             }
             
-            if (Periodic && _switch) {
+            if (Periodic && _fetchPending) {
                 Invoke(nameof(GetGroups), Period);
-                _switch = false;
+                _fetchPending = false;
             }
         }
     }

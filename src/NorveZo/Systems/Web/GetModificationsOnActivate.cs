@@ -8,7 +8,7 @@ namespace NorveZo.Systems.Web {
         public bool Periodic;
         public float Period;
         
-        private bool _switch;
+        private bool _fetchPending;
 
         private void OnEnable() {
             if (AppSystems.Instance != null) {
@@ -26,7 +26,7 @@ namespace NorveZo.Systems.Web {
 
         private void GetMods() {
             // Set before the null check so the retry path also re-arms the periodic schedule.
-            _switch = true;
+            _fetchPending = true;
             
             if (AppSystems.Instance != null) {
                 AppSystems.Instance.WebSystem.GetModuleModifications(
@@ -46,9 +46,9 @@ namespace NorveZo.Systems.Web {
                 return;
             }
             
-            if (Periodic && _switch) {
+            if (Periodic && _fetchPending) {
                 Invoke(nameof(GetMods), Period);
-                _switch = false;
+                _fetchPending = false;
             }
         }
     }

@@ -38,13 +38,13 @@ namespace NorveZo.Systems.Web {
                     SetObjectsRequest request = new SetObjectsRequest {
                         Entity = new PlayFab.DataModels.EntityKey {
                             Id = modification.Key.ID,
-                            Type = "group"
+                            Type = PlayFabWebSystem.EntityKeyType.GROUP
                         },
                         Objects = new List<SetObject> {
                             new SetObject {
                                 // Every group keeps its data under this one object name; each
                                 // write replaces it.
-                                ObjectName = "PD",
+                                ObjectName = PlayFabWebSystem.MODULE_DATA_KEY,
                                 EscapedDataObject = modification.Value
                             }
                         }
@@ -57,7 +57,7 @@ namespace NorveZo.Systems.Web {
                         PlayFab.DataModels.EntityKey gid = objRequest.Entity;
                         PlayFab.GroupsModels.EntityKey entity = new PlayFab.GroupsModels.EntityKey {
                             Id = gid.Id,
-                            Type = "group"
+                            Type = PlayFabWebSystem.EntityKeyType.GROUP
                         };
 
                         string data = objRequest.Objects[0].EscapedDataObject;

@@ -172,7 +172,7 @@ namespace NorveZo.Systems.Web
                 Debug.Log("User registered: " + email);
                 // A new registration is treated as a login. The entity is taken from the
                 // registration result before the profile is fetched.
-                UserEntity = (EntityKeyWrapper)result.EntityToken.Entity;
+                UserEntity = result.EntityToken.Entity;
 
                 //Get user info
                 PlayFabClientAPI.GetPlayerCombinedInfo(new GetPlayerCombinedInfoRequest() 
@@ -258,7 +258,7 @@ namespace NorveZo.Systems.Web
                         EmailAddress = email
                     }
                 };
-                UserEntity = (EntityKeyWrapper)result.EntityToken.Entity;
+                UserEntity = result.EntityToken.Entity;
                 // Team loading starts before listeners hear of the login. The team list arrives
                 // later through OnGetGroups.
                 GetGroups();
@@ -413,7 +413,7 @@ namespace NorveZo.Systems.Web
             var groupKey = new EntityKey()
             {
                 Id = id,
-                Type = "group",
+                Type = EntityKeyType.GROUP,
             };
             PlayFabGroupsAPI.GetGroup(new GetGroupRequest() 
             { 
@@ -507,14 +507,14 @@ namespace NorveZo.Systems.Web
                         data.GroupID = group.Group;
                         // Admin status is true only when one of the user's roles in the team has
                         // the id "admins".
-                        data.IsLocalAdmin = group.Roles.Exists((role) => { return role.RoleId == "admins"; });
+                        data.IsLocalAdmin = group.Roles.Exists((role) => { return role.RoleId == EntityKeyType.ADMIN_ROLE; });
                     }
                     else
                     {
                         data = new GroupDataSet()
                         {
                             GroupID = group.Group,
-                            IsLocalAdmin = group.Roles.Exists((role) => { return role.RoleId == "admins"; }) ,
+                            IsLocalAdmin = group.Roles.Exists((role) => { return role.RoleId == EntityKeyType.ADMIN_ROLE; }) ,
                         };
                     }
                     data.GroupName = group.GroupName;
@@ -627,7 +627,7 @@ namespace NorveZo.Systems.Web
                             {
                                 // Only the list for the "members" role is kept. Entries listed
                                 // under any other role, such as "admins", are not part of Members.
-                                data.Members = response.Members.Find((item) => item.RoleId == "members").Members;
+                                data.Members = response.Members.Find((item) => item.RoleId == EntityKeyType.MEMBER_ROLE).Members;
                             }
                             else
                             {
@@ -635,7 +635,7 @@ namespace NorveZo.Systems.Web
                                 // members, with no id, name or module data.
                                 data = new GroupDataSet()
                                 {
-                                    Members = response.Members.Find((item) => item.RoleId == "members").Members,
+                                    Members = response.Members.Find((item) => item.RoleId == EntityKeyType.MEMBER_ROLE).Members,
                                 };
                             }
                             Groups[group] = data;
@@ -705,13 +705,13 @@ namespace NorveZo.Systems.Web
             {
                 if (Groups.TryGetValue(group, out GroupDataSet data))
                 {
-                    data.Members = response.Members.Find((item) => item.RoleId == "members").Members;
+                    data.Members = response.Members.Find((item) => item.RoleId == EntityKeyType.MEMBER_ROLE).Members;
                 }
                 else
                 {
                     data = new GroupDataSet()
                     {
-                        Members = response.Members.Find((item) => item.RoleId == "members").Members,
+                        Members = response.Members.Find((item) => item.RoleId == EntityKeyType.MEMBER_ROLE).Members,
                     };
                 }
                 Groups[group] = data;
@@ -738,7 +738,7 @@ namespace NorveZo.Systems.Web
                 Group = new EntityKey()
                 {
                     Id = id,
-                    Type = "group",
+                    Type = EntityKeyType.GROUP,
                 }
             },
             (response) =>
@@ -793,12 +793,12 @@ namespace NorveZo.Systems.Web
                         Key = new EntityKey()
                         {
                             Id = user.ID,
-                            Type = "title_player_account"
+                            Type = EntityKeyType.TITLE_PLAYER_ACCOUNT
                         },
                         Lineage = new Dictionary<string, EntityKey>()
                         {
                             {
-                                "master_player_account",
+                                EntityKeyType.MASTER_PLAYER_ACCOUNT,
                                 new EntityKey()
                                 {
                                     Id = user.ID,
@@ -898,7 +898,7 @@ namespace NorveZo.Systems.Web
                 new EntityKey()
                 {
                     Id = UserEntity.ID,
-                    Type = "title_player_account",
+                    Type = EntityKeyType.TITLE_PLAYER_ACCOUNT,
                 },
                 () =>
                 {
@@ -921,7 +921,7 @@ namespace NorveZo.Systems.Web
                 Entity = new PlayFab.DataModels.EntityKey()
                 {
                     Id = group.ID,
-                    Type = "group"
+                    Type = EntityKeyType.GROUP
                 },
                 EscapeObject = true,
             }, 
@@ -1035,8 +1035,7 @@ namespace NorveZo.Systems.Web
             }
         }
         /// <summary>
-        /// Entity type and role ids as PlayFab uses them. The methods above mostly write the same
-        /// strings inline.
+        /// Entity type and role ids as PlayFab uses them.
         /// </summary>
         public struct EntityKeyType
         {
